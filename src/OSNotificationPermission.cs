@@ -1,0 +1,6 @@
+public enum OSNotificationPermission
+{
+    NotDetermined = 0,
+    Denied = 1,
+    Authorized = 2
+}

@@ -1,0 +1,21 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class animationGIFscript12 : MonoBehaviour
+{
+    public Sprite[] animatedImages;
+    public Image animateImageobj;
+
+    void Start()
+    {
+
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        // Picks the frame from total game time at 8 frames per second, wrapping with modulo; an
+        // empty array makes the modulo divide by zero.
+        animateImageobj.sprite = animatedImages[(int)(Time.time * 8) % animatedImages.Length];
+    }
+}
