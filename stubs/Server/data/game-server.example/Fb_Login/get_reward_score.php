@@ -1,0 +1,1 @@
+offer.png@poster.png%Hand$3#

@@ -1,0 +1,1 @@
+1002@Ben Carter#9800%,1001@Ada Stone#7600%,1004@Dan Evans#5100%,1003@Cleo Diaz#2300%

@@ -1,0 +1,1 @@
+1001@Ada Stone#420%,1002@Ben Carter#380%,1003@Cleo Diaz#250%,1004@Dan Evans#120%,1005@Evan Kim#60%

@@ -1,0 +1,1 @@
+1003@Cleo Diaz#14%,1001@Ada Stone#11%,broken entry,1002@Ben Carter#8%,1005@Evan Kim#3%
