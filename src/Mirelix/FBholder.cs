@@ -749,7 +749,7 @@ namespace Mirelix
 
 								// Friends are created with no scores. AddFriendsToCache later
 								// attaches leaderboard scores by ID.
-								SocialFriend fp = new SocialFriend(fID, fFirstName, fLastName, null, _isDone: true, _textureBytes: null);
+								SocialFriend fp = new SocialFriend(fID, fFirstName, fLastName, null, isGameFriend: true, textureBytes: null);
 								tempFriendsProfiles.Add(fp);
 							}
 						}
@@ -1084,7 +1084,7 @@ namespace Mirelix
 
 							if (debugLogin) Debug.Log("Invitable Friend: " + fFirstName + " " + fLastName);
 
-							SocialFriend fp = new SocialFriend(fID, fFirstName, fLastName, null, _isDone: true, _textureBytes: null, _sprite: null);
+							SocialFriend fp = new SocialFriend(fID, fFirstName, fLastName, null, isGameInvitable: true, textureBytes: null, fSprite: null);
 							fp.PictureUrl = picURL;
 							invFriendsProfiles.Add(fp);
 						}

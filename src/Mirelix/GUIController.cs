@@ -221,13 +221,13 @@ namespace Mirelix
 
         public void ShowFullScoreLeaderBoard()
         {
-            FriendsWindowController.tabType = FBholder.Instance.leaderBoardType == LeaderBoardType.OnlyGameFriends ? TabType.FriendFullScoreLeaderBoard : TabType.GlobalFullScoreLeaderBoard;
+            FriendsWindowController.tabType = FBholder.Instance.leaderBoardType == LeaderBoardType.Friends ? TabType.FriendFullScoreLeaderBoard : TabType.GlobalFullScoreLeaderBoard;
             ShowPopup(PopWindow.Vertical, null, null);
         }
 
         public void ShowLevelRating()
         {
-            FriendsWindowController.tabType = FBholder.Instance.leaderBoardType == LeaderBoardType.OnlyGameFriends ? TabType.FriendLevelRating : TabType.GlobalLevelRating;
+            FriendsWindowController.tabType = FBholder.Instance.leaderBoardType == LeaderBoardType.Friends ? TabType.FriendLevelRating : TabType.GlobalLevelRating;
             ShowPopup(PopWindow.Horizontal, null);
         }
 
@@ -269,7 +269,7 @@ namespace Mirelix
             rt.offsetMax = Vector2.zero;
             rt.offsetMin = Vector2.zero;
 
-            MessagesWindowController pUp = pu.GetComponent<MessagesWindowController>();
+            PostMessagesWindowController pUp = pu.GetComponent<PostMessagesWindowController>();
             pUp.SetControlActivity(false);
             pUp.PopUpInit(PopUpOpenH, g =>
             {
@@ -324,7 +324,7 @@ namespace Mirelix
             rt.offsetMax = Vector2.zero;
             rt.offsetMin = Vector2.zero;
 
-            MessagesWindowController pUp = pu.GetComponent<MessagesWindowController>();
+            PostMessagesWindowController pUp = pu.GetComponent<PostMessagesWindowController>();
             pUp.SetControlActivity(false);
             pUp.PopUpInit(PopUpOpenH, g =>
             {

@@ -10,7 +10,6 @@ using Mirelix;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Networking;
-using UnityEngine.Rendering;
 
 
 namespace Mirelix 

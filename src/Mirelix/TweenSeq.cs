@@ -1,0 +1,31 @@
+using System;
+using System.Collections.Generic;
+
+namespace Mirelix
+{
+    /// <summary>
+    /// Runs steps one after another; each step starts when the one before calls its callback.
+    /// </summary>
+    public class TweenSeq
+    {
+        readonly Queue<Action<Action>> steps = new Queue<Action<Action>>();
+
+        public void Add(Action<Action> step)
+        {
+            steps.Enqueue(step);
+        }
+
+        public void Start()
+        {
+            if (steps.Count == 0) return;
+            Action<Action> step = steps.Dequeue();
+            bool called = false;
+            step(() =>
+            {
+                if (called) return;
+                called = true;
+                Start();
+            });
+        }
+    }
+}
