@@ -50,6 +50,7 @@ public class CludAnimationScript : MonoBehaviour
     /// Must start at 0 for the one-time unlock check in Update to run.
     /// </summary>
     public int clm;
+    GameObject plusOneImg;
 
     void Update()
     {
@@ -154,17 +155,20 @@ public class CludAnimationScript : MonoBehaviour
             clm++;
         }
 
-        if(PlayerPrefs.GetInt("spinclaim12") == 1)
+        // GameObject.Find only sees active objects, so "+1img" is found once while active and kept.
+        if (plusOneImg == null)
+        {
+            plusOneImg = GameObject.Find("+1img");
+        }
+        if(plusOneImg != null && PlayerPrefs.GetInt("spinclaim12") == 1)
         {
             Debug.Log("active true");
-            // GameObject.Find only sees active objects, so this must run while "+1img" is active.
-            // If it is not found, the call throws a NullReferenceException.
-            GameObject.Find("+1img").gameObject.SetActive(true);
+            plusOneImg.SetActive(true);
         }
-        else if (PlayerPrefs.GetInt("spinclaim12") == 2)
+        else if (plusOneImg != null && PlayerPrefs.GetInt("spinclaim12") == 2)
         {
             Debug.Log("active false");
-            GameObject.Find("+1img").gameObject.SetActive(false);
+            plusOneImg.SetActive(false);
         }
     }
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Facebook.Unity;
 using UnityEngine.UI;
-using SimpleJSON;
 using UnityEngine.SceneManagement;
 using System.Security.Cryptography;
 using System.Linq;
@@ -217,7 +216,8 @@ public class GUIEvents : MonoBehaviour
 	public void FaceBookLogout ()
 	{
 		PlayerPrefs.SetInt ("Facebook_Logged", 0);
-		FacebookManager.THIS.CallFBLogout ();
+		FaceBookManager.Instance.CallFBLogout ();
+		DealWithFbMenus (false);
 	}
 
 	public void ProfileClk ()
