@@ -946,6 +946,9 @@ namespace Mirelix
 				ProfilesHolder.AddFbFriend(fp);
             }
 
+			// GetAppRequests ran before the first login's friends were cached: match the requests to them now.
+			if (askForLifeRequests != null && sendedLifeRequests != null) ProfilesHolder.SetAskSendLifeRequests(askForLifeRequests, sendedLifeRequests);
+
 		    if (debugLogin) Debug.Log("Friend list complete");
 		}
 
