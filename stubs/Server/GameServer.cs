@@ -58,7 +58,9 @@ namespace Server
                 TcpClient client;
                 try { client = listener.AcceptTcpClient(); }
                 catch (Exception) { return; }
-                ThreadPool.QueueUserWorkItem(_ =>
+                // A thread of its own: Serve blocks on the socket, and pool threads are what the
+                // clients in the same process need to send their requests.
+                new Thread(() =>
                 {
                     try
                     {
@@ -67,7 +69,7 @@ namespace Server
                             Serve(stream);
                     }
                     catch (Exception e) { Write("error: " + e.Message); }
-                });
+                }) { IsBackground = true }.Start();
             }
         }
 
