@@ -30,6 +30,7 @@ namespace UnityEngine
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
         static readonly object Skip = new object();
         static int quiet, pendingScene = -1;
+        internal static bool Building => quiet > 0;
         static AsyncOperation pendingOp;
         internal static string dataPath = System.IO.Path.GetTempPath(), sceneName = "";
         internal static int sceneIndex = -1;

@@ -9,10 +9,16 @@ namespace UnityEngine.Events
     public class UnityEvent
     {
         readonly List<UnityAction> calls = new List<UnityAction>();
+        // Wired while a scene is built: Unity's persistent listeners, the only ones Instantiate copies.
+        readonly List<UnityAction> kept = new List<UnityAction>();
 
-        public void AddListener(UnityAction call) => calls.Add(call);
-        public void RemoveListener(UnityAction call) => calls.RemoveAll(c => c == call);
-        public void RemoveAllListeners() => calls.Clear();
+        public void AddListener(UnityAction call)
+        {
+            calls.Add(call);
+            if (Engine.Building) kept.Add(call);
+        }
+        public void RemoveListener(UnityAction call) { calls.RemoveAll(c => c == call); kept.RemoveAll(c => c == call); }
+        public void RemoveAllListeners() { calls.Clear(); kept.Clear(); }
 
         public void Invoke()
         {
@@ -27,12 +33,14 @@ namespace UnityEngine.Events
         internal UnityEvent Retarget(Dictionary<Object, Object> map)
         {
             UnityEvent e = new UnityEvent();
-            foreach (UnityAction c in calls)
-                e.calls.Add(c.Target is Object o && map.TryGetValue(o, out Object copy)
+            foreach (UnityAction c in kept)
+                e.AddKept(c.Target is Object o && map.TryGetValue(o, out Object copy)
                     ? (UnityAction)Delegate.CreateDelegate(typeof(UnityAction), copy, c.Method)
                     : c);
             return e;
         }
+
+        void AddKept(UnityAction call) { calls.Add(call); kept.Add(call); }
     }
 }
 
