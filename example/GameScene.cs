@@ -11,15 +11,7 @@ namespace Example
         static void Game()
         {
             // Managers (the board's scene holds them); DailyRewards wakes before its listener.
-            LevelManager levelManager = Ui.Obj("LevelManager", null).AddComponent<LevelManager>();
-            levelManager.currentLevel = Level;
-            levelManager.gameStatus = GameState.Map;
-            Ui.Obj("InitScript", null).AddComponent<InitScript>();
-            GameObject soundBase = Ui.Obj("SoundBase", null);
-            soundBase.AddComponent<AudioSource>();
-            SoundBase sounds = soundBase.AddComponent<SoundBase>();
-            sounds.click = new AudioClip();
-            sounds.SpinSound = new AudioClip();
+            Managers();
             Ui.Obj("Music", null).AddComponent<AudioSource>();
             DailyRewards daily = Ui.Obj("DailyRewards", null).AddComponent<DailyRewards>();
             for (int day = 1; day <= 7; day++)

@@ -9,13 +9,7 @@ namespace Example
         static void Main()
         {
             // Managers the menu's buttons call (FaceBookManager and MySQLController make themselves).
-            LevelManager levelManager = Ui.Obj("LevelManager", null).AddComponent<LevelManager>();
-            levelManager.currentLevel = Level;
-            levelManager.gameStatus = GameState.Map;
-            Ui.Obj("InitScript", null).AddComponent<InitScript>();
-            GameObject soundBase = Ui.Obj("SoundBase", null);
-            soundBase.AddComponent<AudioSource>();
-            soundBase.AddComponent<SoundBase>().click = new AudioClip();
+            Managers();
             Ui.Obj("SaveJson", null).AddComponent<SaveJson>();
 
             GameObject global = Ui.Obj("CanvasGlobal", null);

@@ -16,5 +16,19 @@ namespace Example
             Engine.RegisterScene("share", Share);
             Engine.RegisterScene("social", Social);
         }
+
+        // The managers the menu and the map hold: LevelManager at the level reached, InitScript, SoundBase.
+        static void Managers()
+        {
+            LevelManager levelManager = Ui.Obj("LevelManager", null).AddComponent<LevelManager>();
+            levelManager.currentLevel = Level;
+            levelManager.gameStatus = GameState.Map;
+            Ui.Obj("InitScript", null).AddComponent<InitScript>();
+            GameObject soundBase = Ui.Obj("SoundBase", null);
+            soundBase.AddComponent<AudioSource>();
+            SoundBase sounds = soundBase.AddComponent<SoundBase>();
+            sounds.click = new AudioClip();
+            sounds.SpinSound = new AudioClip();
+        }
     }
 }
