@@ -119,18 +119,13 @@ namespace Example
         {
             GameObject go = Ui.Image(name, null).gameObject;
             T line = go.AddComponent<T>();
-            bool rated = line is FriendsLeaderBoardLine || line is FriendsLevelRatingLine;
+            bool rated = line is FriendsLeaderBoardLine;
             Text place = rated ? Ui.Text("Position", go) : null;
             line.friendImage = Ui.Image("Photo", go);
             line.friendName = Ui.Text("Name", go);
             Text score = rated ? Ui.Text("Score", go) : null;
             if (line is FriendsLeaderBoardLine l) { l.positionText = place; l.scoreText = score; }
-            if (line is FriendsLevelRatingLine r)
-            {
-                r.positionText = place;
-                r.scoreText = score;
-                r.challengeButton = Ui.Button("Challenge", go, null);
-            }
+            if (line is FriendsLevelRatingLine r) r.challengeButton = Ui.Button("Challenge", go, null);
             if (line is FriendsLifeRequestLine a)
             {
                 a.askButton = Ui.Button("Ask", go, null);

@@ -41,20 +41,9 @@ namespace Mirelix
         }
     }
 
-    public class FriendsLevelRatingLine : FriendsLine
+    // A leaderboard row with a challenge button.
+    public class FriendsLevelRatingLine : FriendsLeaderBoardLine
     {
-        public Text positionText;
-        public Text scoreText;
         public Button challengeButton;
-
-        public void SetPosition(int position)
-        {
-            positionText.text = position.ToString();
-        }
-
-        public void SetScore(int score)
-        {
-            scoreText.text = score.ToString();
-        }
     }
 }
