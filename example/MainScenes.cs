@@ -126,7 +126,7 @@ namespace Example
             for (int i = 0; i < rows.Length; i++)
             {
                 GameObject row = Ui.Image("Row" + (i + 1), list).gameObject;
-                if (ranked) Ui.Text("LIndex-Text", row, "" + (i + 1));
+                if (ranked) Ui.Text("LIndex-Text", row, "-");
                 Ui.Text("LName-Text", row, "-");
                 Ui.Text("LScore-Text", row, "0");
                 Ui.Raw("Image", Ui.Image("LProfile-Image", row).gameObject);

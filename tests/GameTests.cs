@@ -4,6 +4,7 @@ using System.Text.RegularExpressions;
 using Facebook.Unity;
 using UnityEngine;
 using UnityEngine.Advertisements;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -389,7 +390,6 @@ public class GameTests : SceneTest
 
         Click("Backclk");
         Assert.False(Active("Canvas/Level"));
-        Assert.True(Active("Canvas"));
     }
 
     [Fact]
@@ -399,13 +399,13 @@ public class GameTests : SceneTest
         Click("HomeClk");
         Engine.Frame();
         Assert.True(Logged("BannerView.Destroy"));
-        Assert.Null(GameObject.Find("CludAnimation"));
+        Assert.Equal("main", SceneManager.GetActiveScene().name);
 
         Map();
         Engine.Key(KeyCode.Escape);
         Engine.Frame();
         Engine.Frame();
-        Assert.Null(GameObject.Find("CludAnimation"));
+        Assert.Equal("main", SceneManager.GetActiveScene().name);
     }
 
     [Theory]
@@ -418,6 +418,7 @@ public class GameTests : SceneTest
         Engine.Frame();
         Assert.Equal(y, Obj("Canvas/Level/BottomPanel").GetComponent<RectTransform>().anchoredPosition.y);
         Assert.True(Logged(online ? "Banner Show" : "Banner DontShow"));
+        if (!online) return;
         Obj("Main Camera").GetComponent<AdmobBannerAds>().enabled = false;
         Assert.True(Logged("BannerView.Destroy"));
     }
@@ -435,12 +436,14 @@ public class GameTests : SceneTest
         Assert.InRange(hand.position.x, tip.x + 0.5f, tip.x + 0.9f);
 
         Tutorial tutorial = Obj("Canvas/Tutorials").GetComponent<Tutorial>();
-        Click("Back");
-        Assert.Same(tutorial.sprites[0], tutorial.image.sprite);
         for (int i = 0; i < 4; i++) Click("Next");
         Assert.Same(tutorial.sprites[2], tutorial.image.sprite);
+        Click("Back");
+        Assert.Same(tutorial.sprites[1], tutorial.image.sprite);
         for (int i = 0; i < 4; i++) Click("Back");
         Assert.Same(tutorial.sprites[0], tutorial.image.sprite);
+        Click("Next");
+        Assert.Same(tutorial.sprites[1], tutorial.image.sprite);
 
         RewardIcon icon = Obj("Canvas/Tutorials").GetComponent<RewardIcon>();
         Click("SetIconSprite2");

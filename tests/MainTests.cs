@@ -50,12 +50,17 @@ public class MainTests : SceneTest
         Assert.Equal("Ada Stone", PlayerPrefs.GetString("usernamepref"));
         Assert.Equal("1001", PlayerPrefs.GetString("UserName"));
         Assert.Equal(1, PlayerPrefs.GetInt("Facebook_Logged"));
+        Assert.True(Engine.Click("AfterFbclose"));
 
         Assert.True(Engine.Click("FaceBookLogout"));
         Assert.Equal(0, PlayerPrefs.GetInt("Facebook_Logged"));
         Assert.Null(Find("Canvas/FaceBookLogout"));
         Assert.NotNull(Find("Canvas/guestbtn"));
         Assert.True(Find("Canvas/FaceBookLogin").GetComponent<Image>().enabled);
+
+        Assert.True(Engine.Click("FaceBookLogin"));
+        Assert.True(Engine.RunUntil(() => Find("Canvas/guestbtn") == null));
+        Assert.Null(Find("Canvas/AfterFb"));
     }
 
     [Fact]
@@ -306,10 +311,19 @@ public class MainTests : SceneTest
         Assert.NotNull(Find("Canvas/Contimg"));
         Slider slider = Find("Canvas/loadingScreenObj/Slider").GetComponent<Slider>();
         Assert.Equal(0f, slider.value);
-        Assert.True(Engine.Click("Cont"));
-        Assert.NotNull(Find("Canvas/Loading1"));
         Engine.Frame();
         Assert.Equal(1f, slider.value);
+        Assert.Equal("game", Scene);
+
+        // Cont loads the map itself after 1 s when the async load is slower than that.
+        PlayerPrefs.SetInt("start", 0);
+        Load("Loading");
+        Find("Canvas").transform.Find("Contimg").gameObject.SetActive(true);
+        Assert.True(Engine.Click("Cont"));
+        Assert.NotNull(Find("Canvas/Loading1"));
+        Engine.Run(0.9f);
+        Assert.Equal("Loading", Scene);
+        Engine.Run(0.2f);
         Assert.Equal("game", Scene);
     }
 }
