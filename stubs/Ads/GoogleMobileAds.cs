@@ -17,12 +17,9 @@ namespace GoogleMobileAds.Api
         public static readonly AdSize Banner = new AdSize();
     }
 
-    public enum AdPosition { Top, Bottom }
+    public enum AdPosition { Bottom }
 
-    public class AdFailedToLoadEventArgs : EventArgs
-    {
-        public string Message;
-    }
+    public class AdFailedToLoadEventArgs : EventArgs { }
 
     // Loading answers on a later frame: loaded while Engine.Online, failed otherwise.
     public abstract class AdBase
@@ -42,7 +39,7 @@ namespace GoogleMobileAds.Api
             {
                 loaded = online;
                 if (online) { if (OnAdLoaded != null) OnAdLoaded(this, EventArgs.Empty); }
-                else if (OnAdFailedToLoad != null) OnAdFailedToLoad(this, new AdFailedToLoadEventArgs { Message = "Network Error" });
+                else if (OnAdFailedToLoad != null) OnAdFailedToLoad(this, new AdFailedToLoadEventArgs());
             });
         }
 

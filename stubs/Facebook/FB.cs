@@ -12,7 +12,7 @@ namespace Facebook.Unity
     public delegate void HideUnityDelegate(bool isUnityShown);
     public delegate void FacebookDelegate<T>(T result) where T : IResult;
 
-    public enum HttpMethod { GET, POST, DELETE }
+    public enum HttpMethod { GET }
 
     public interface IResult
     {
@@ -23,9 +23,9 @@ namespace Facebook.Unity
     }
     public interface ILoginResult : IResult { }
     public interface IGraphResult : IResult { Texture2D Texture { get; } }
-    public interface IAppRequestResult : IResult { string RequestID { get; } IEnumerable<string> To { get; } }
+    public interface IAppRequestResult : IResult { }
     public interface IShareResult : IResult { string PostId { get; } }
-    public interface IAppLinkResult : IResult { string Url { get; } string Ref { get; } }
+    public interface IAppLinkResult : IResult { }
 
     class Result : ILoginResult, IGraphResult, IAppRequestResult, IShareResult, IAppLinkResult
     {
@@ -34,11 +34,7 @@ namespace Facebook.Unity
         public string RawResult { get; set; }
         public bool Cancelled { get; set; }
         public Texture2D Texture { get; set; }
-        public string RequestID { get; set; }
-        public IEnumerable<string> To { get; set; }
         public string PostId { get; set; }
-        public string Url { get; set; }
-        public string Ref { get; set; }
 
         public Result(Dictionary<string, object> dict)
         {
@@ -253,10 +249,7 @@ namespace Facebook.Unity
                     { "created_time", Now() } });
             }
             Debug.Log("FB.AppRequest: " + title + " \"" + message + "\" data " + data + " to " + string.Join(",", ids));
-            var result = new Result(new Dictionary<string, object> { { "request", request }, { "to", ids.Cast<object>().ToList() } });
-            result.RequestID = request;
-            result.To = ids;
-            Answer(callback, result);
+            Answer(callback, new Result(new Dictionary<string, object> { { "request", request }, { "to", ids.Cast<object>().ToList() } }));
         }
 
         public static void ShareLink(Uri contentURL = null, string contentTitle = "", string contentDescription = "",
@@ -285,7 +278,7 @@ namespace Facebook.Unity
         {
             if (!IsInitialized) { Answer(callback, Result.Fail("Facebook SDK is not initialized")); return; }
             var d = appLink != null ? new Dictionary<string, object>(appLink) : new Dictionary<string, object>();
-            Answer(callback, new Result(d) { Url = d.GetValueOrDefault("url") as string, Ref = d.GetValueOrDefault("ref") as string });
+            Answer(callback, new Result(d));
         }
 
         public static class Mobile

@@ -116,7 +116,6 @@ namespace UnityEngine
     // A font whose atlas is blank: 16x16 cells of 16 px, each glyph 10 x 14 px.
     public class Font : Object
     {
-        public Font() { }
         public Font(string name) { this.name = name; }
         public Material material { get; } = new Material { mainTexture = new Texture2D(256, 256) { name = "font atlas" } };
 
@@ -136,16 +135,12 @@ namespace UnityEngine
         }
     }
 
-    public class TextAsset : Object
-    {
-        public string text = "";
-    }
+    public class TextAsset : Object { }
 
     public class AudioClip : Object { }
 
     public class AudioSource : Behaviour
     {
-        public AudioClip clip;
         public float volume = 1f;
         public void Play() { }
         public void PlayOneShot(AudioClip clip) { }

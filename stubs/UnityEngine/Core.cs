@@ -63,7 +63,6 @@ namespace UnityEngine
         public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
         internal static Vector3 Divide(Vector3 a, Vector3 b) => new Vector3(D(a.x, b.x), D(a.y, b.y), D(a.z, b.z));
         static float D(float a, float b) => b == 0f ? 0f : a / b;
-        public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
     }
 
     public struct Quaternion
@@ -79,8 +78,6 @@ namespace UnityEngine
         public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
         public Color(float r, float g, float b) : this(r, g, b, 1f) { }
         public static Color white => new Color(1, 1, 1, 1);
-        public static Color black => new Color(0, 0, 0, 1);
-        public static Color clear => new Color(0, 0, 0, 0);
 
         public static Color operator +(Color x, Color y) => new Color(x.r + y.r, x.g + y.g, x.b + y.b, x.a + y.a);
         public static Color operator -(Color x, Color y) => new Color(x.r - y.r, x.g - y.g, x.b - y.b, x.a - y.a);
@@ -104,15 +101,11 @@ namespace UnityEngine
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
         public static int RoundToInt(float f) => (int)Math.Round(f);
         public static float Abs(float f) => Math.Abs(f);
-        public static float Min(float a, float b) => a < b ? a : b;
-        public static float Max(float a, float b) => a > b ? a : b;
     }
 
     public static class Random
     {
         static readonly System.Random rng = new System.Random();
-        public static float value => (float)rng.NextDouble();
-        public static float Range(float min, float max) => min + value * (max - min);
         public static int Range(int min, int max) => max > min ? rng.Next(min, max) : max < min ? min - rng.Next(0, min - max) : min;
     }
 
@@ -139,16 +132,13 @@ namespace UnityEngine
     public static class Input
     {
         internal static HashSet<KeyCode> pending = new HashSet<KeyCode>(), now = new HashSet<KeyCode>();
-        public static bool GetKey(KeyCode key) => now.Contains(key);
         public static bool GetKeyDown(KeyCode key) => now.Contains(key);
-        public static bool GetMouseButton(int button) => now.Contains(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonDown(int button) => now.Contains(KeyCode.Mouse0 + button);
     }
 
     public static class Debug
     {
         public static void Log(object message) => Engine.Write(Text(message));
-        public static void LogWarning(object message) => Engine.Write("Warning: " + Text(message));
         public static void LogError(object message) => Engine.Write("Error: " + Text(message));
         public static void LogException(Exception e) => Engine.Write("Exception: " + e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace);
         static string Text(object message) => message == null ? "Null" : Convert.ToString(message, CultureInfo.InvariantCulture);

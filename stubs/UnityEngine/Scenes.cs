@@ -23,8 +23,6 @@ namespace UnityEngine.SceneManagement
     public static class SceneManager
     {
         public static void LoadScene(string sceneName) => Engine.RequestLoad(Engine.SceneIndex(sceneName), sceneName);
-        public static void LoadScene(int sceneBuildIndex) => Engine.RequestLoad(sceneBuildIndex, "#" + sceneBuildIndex);
-        public static AsyncOperation LoadSceneAsync(string sceneName) => Async(Engine.SceneIndex(sceneName), sceneName);
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) => Async(sceneBuildIndex, "#" + sceneBuildIndex);
         public static Scene GetActiveScene() => new Scene { name = Engine.sceneName, buildIndex = Engine.sceneIndex };
 

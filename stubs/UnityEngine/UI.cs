@@ -18,7 +18,6 @@ namespace UnityEngine.Events
             if (Engine.Building) kept.Add(call);
         }
         public void RemoveListener(UnityAction call) { calls.RemoveAll(c => c == call); kept.RemoveAll(c => c == call); }
-        public void RemoveAllListeners() { calls.Clear(); kept.Clear(); }
 
         public void Invoke()
         {

@@ -129,7 +129,6 @@ namespace UnityEngine.Networking
             downloadHandler = new DownloadHandler();
         }
 
-        public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri, "GET");
         public static UnityWebRequest Post(string uri, WWWForm formData) => new UnityWebRequest(uri, "POST") { form = formData };
 
         public string url { get; set; }
@@ -149,7 +148,6 @@ namespace UnityEngine.Networking
         public bool isNetworkError => isDone && job.networkError;
         public bool isHttpError => isDone && !job.networkError && job.code >= 400;
         public string error => isDone ? job.error : null;
-        public long responseCode => isDone ? job.code : 0;
     }
 
     public class UnityWebRequestAsyncOperation : AsyncOperation
