@@ -18,14 +18,7 @@ namespace Mirelix
         public void Start()
         {
             if (steps.Count == 0) return;
-            Action<Action> step = steps.Dequeue();
-            bool called = false;
-            step(() =>
-            {
-                if (called) return;
-                called = true;
-                Start();
-            });
+            steps.Dequeue()(Start);
         }
     }
 }
