@@ -321,6 +321,7 @@ public class GUIEvents : MonoBehaviour
 		} else {
 			 ExtractResult (hsl_get.text);
 		}
+		hsl_get.Dispose ();
 
 
 	}
@@ -339,7 +340,11 @@ public class GUIEvents : MonoBehaviour
 		for (int i = 0; i < idnameScores.Length; i++) {
 			
 			string[] data = idnameScores [i].Split (new char[] {'@'});
+			if (data.Length < 2)
+				continue;
 			string[] data1 = data [1].Split (new char[] {'#'});
+			if (data1.Length < 2)
+				continue;
 			string[] data2 = data1 [1].Split (new char[] {'%'});
 
 			string id = data [0];

@@ -35,9 +35,21 @@ public class Jsonstring : MonoBehaviour
 
     
 
-        if (jsonmy != null)
+        // A failed request, an empty body or an answer that is not the ad list shows no apps.
+        if (www.error == null)
         {
-            items = JsonMapper.ToObject(jsonmy);
+            try
+            {
+                items = JsonMapper.ToObject(jsonmy);
+            }
+            catch (JsonException)
+            {
+                yield break;
+            }
+            if (!items.IsObject || !items.ContainsKey("data"))
+            {
+                yield break;
+            }
 
 
 

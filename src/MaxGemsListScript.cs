@@ -73,6 +73,7 @@ public class MaxGemsListScript : MonoBehaviour
         WWW www = new WWW(url);
         yield return www;
         profile.texture = www.texture;
+        www.Dispose();
 
     }
 

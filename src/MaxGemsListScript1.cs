@@ -68,6 +68,7 @@ public class MaxGemsListScript1 : MonoBehaviour
         WWW www = new WWW(url);
         yield return www;
         profile.texture = www.texture;
+        www.Dispose();
 
     }
 

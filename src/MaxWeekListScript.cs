@@ -70,5 +70,6 @@ public class MaxWeekListScript : MonoBehaviour
         // Assigned whenever the request completes, which can be several frames after the rows were
         // shown.
         profile.texture = www.texture;
+        www.Dispose();
     }
 }

@@ -69,6 +69,7 @@ public class MaxlvListScript : MonoBehaviour
         WWW www = new WWW(url);
         yield return www;
         profile.texture = www.texture;
+        www.Dispose();
 
     }
 

@@ -111,6 +111,7 @@ public class PaneManage : MonoBehaviour
         {
             ExtractResult(hsl_get.text);
         }
+        hsl_get.Dispose();
     }
 
     public void ExtractResult(string resultText)
@@ -170,6 +171,7 @@ public class PaneManage : MonoBehaviour
         {
             ExtractLvlResult1(hsl_get1.text);
         }
+        hsl_get1.Dispose();
 
     }
 
@@ -230,6 +232,7 @@ public class PaneManage : MonoBehaviour
         {
             ExtractWeekResult(hsl_get1.text);
         }
+        hsl_get1.Dispose();
 
     }
 

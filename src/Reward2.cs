@@ -38,7 +38,8 @@ public class Reward2 : MonoBehaviour
                 InitScript.waitedPurchaseGems = 5;
                 InitScript.Instance.PurchaseSucceded();
                 PlayerPrefs.SetInt("addgems", 1);
-                MySQLController.Instance.SaveScore(AccessToken.CurrentAccessToken.UserId, Random.Range(50, 10));
+                if (FaceBookManager.Instance.IsLoggedIn)
+                    MySQLController.Instance.SaveScore(AccessToken.CurrentAccessToken.UserId, Random.Range(50, 10));
                 break;
             case ShowResult.Skipped:
                 Debug.Log("The ad was skipped before reaching the end.");

@@ -41,11 +41,13 @@ public class myReward : MonoBehaviour
         if (hsl_get.error != null)
         {
             print("There was an error getting the high score: " + hsl_get.error);
+            istrue = true;
         }
         else
         {
             ExtractResult(hsl_get.text);
         }
+        hsl_get.Dispose();
     }
     public void ExtractResult(string resultText)
     {
@@ -90,6 +92,7 @@ public class myReward : MonoBehaviour
 
 
         rawImage.GetComponent<RawImage>().texture = www.texture;
+        www.Dispose();
     }
     public void ClkRweard()
     {
@@ -122,11 +125,12 @@ public class myReward : MonoBehaviour
         GameObject rawImage1 = GameObject.Find("s6");
 
         rawImage1.GetComponent<RawImage>().texture = www1.texture;
+        www1.Dispose();
     }
     public void clmclk()
     {
         int val;
-        int vl = int.Parse(qty);
+        int vl = qty == null ? 0 : int.Parse(qty);
         if (PlayerPrefs.GetInt("Mivivio") == 0)
         {
             val = PlayerPrefs.GetInt("prcs");

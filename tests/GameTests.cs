@@ -201,6 +201,8 @@ public class GameTests : SceneTest
         Engine.Run(0.5f);
         Assert.Equal("", TextOf("Canvas/RewardPanel/txtQty"));
         Assert.False(Served("poster.png"));
+        Click("clmclk");
+        Assert.False(Active("Canvas/RewardPanel"));
     }
 
     [Fact]

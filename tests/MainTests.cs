@@ -146,17 +146,20 @@ public class MainTests : SceneTest
         }
     }
 
-    [Fact]
-    public void Leaderboard_MalformedEntries_Skipped()
+    [Theory]
+    [InlineData("RankClk", "RankPanel")]
+    [InlineData("LeaderClk", "LeaderPanel")]
+    public void Leaderboard_MalformedEntries_Skipped(string button, string panel)
     {
         LogIn();
         Assert.True(Engine.Click("ProfileClk"));
+        string list = "no-at-sign,1001@Ada Stone#42%,1002@no-hash,,1003@Cleo Diaz#7%,";
         var files = new Dictionary<string, string> {
-            { "leaderboard.example/Fb_Login/get_max_gems.php", "no-at-sign,1001@Ada Stone#42%,1002@no-hash,,1003@Cleo Diaz#7%," } };
+            { "leaderboard.example/Fb_Login/get_max_gems.php", list }, { "scores.example/Fb_Login/get_max_gems.php", list } };
         using (OwnServer(files))
         {
-            Assert.True(Engine.Click("RankClk"));
-            string rows = "Canvas/MainLeaderPanel/RankPanel/Row";
+            Assert.True(Engine.Click(button));
+            string rows = "Canvas/MainLeaderPanel/" + panel + "/Row";
             Assert.True(Engine.RunUntil(() => Label(rows + "1/LName-Text") == "Ada Stone"));
             Assert.Equal("Cleo Diaz", Label(rows + "2/LName-Text"));
             Assert.Equal("7", Label(rows + "2/LScore-Text"));
@@ -253,6 +256,24 @@ public class MainTests : SceneTest
         Engine.Key(KeyCode.Mouse0);
         Engine.Frame();
         Assert.Equal(0f, container.position.y, 3);
+    }
+
+    // No ad list (a 404), an empty answer, or one that is not JSON: the template stays alone.
+    [Theory]
+    [InlineData(null)]
+    [InlineData("")]
+    [InlineData("<html><body>Bad Gateway</body></html>")]
+    public void CrossPromotion_NoAdList_ShowsNoApps(string body)
+    {
+        var files = new Dictionary<string, string>();
+        if (body != null) files.Add("appservice.example/prank_adservice/getalladsnew.php", body);
+        using (GameServer server = OwnServer(files))
+        {
+            Load("main");
+            Assert.True(Engine.RunUntil(() => { lock (server.Log) return server.Log.Exists(l => l.Contains("getalladsnew.php")); }));
+            Assert.False(Engine.RunUntil(() => Logged("Exception:"), 0.5f));
+        }
+        Assert.Equal(1, Find("Canvas/MoreGames/Container/Content").transform.childCount);
     }
 
     [Fact]

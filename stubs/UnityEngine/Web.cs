@@ -110,6 +110,8 @@ namespace UnityEngine
         {
             if (isDone) tex.LoadImage(job.data);
         }
+        // Releases the downloaded data; a texture already taken from it stays.
+        public void Dispose() => job.data = new byte[0];
     }
 }
 
@@ -148,6 +150,7 @@ namespace UnityEngine.Networking
         public bool isNetworkError => isDone && job.networkError;
         public bool isHttpError => isDone && !job.networkError && job.code >= 400;
         public string error => isDone ? job.error : null;
+        public void Dispose() { if (job != null) job.data = new byte[0]; }
     }
 
     public class UnityWebRequestAsyncOperation : AsyncOperation
