@@ -131,6 +131,8 @@ public class SocialTests : SceneTest
         Click("LoginButton");
         Assert.True(Engine.RunUntil(() => Engine.Logs.Skip(before).Any(l => l.Contains("loginTryCount"))));
         Assert.Contains("loginTryCount : 10", Engine.Logs.Skip(before).First(l => l.Contains("loginTryCount")));
+        Engine.Run(0.5f);
+        Assert.Equal(22, Count("facebook is not logged in"));
     }
 
     [Theory]
@@ -282,6 +284,8 @@ public class SocialTests : SceneTest
         Assert.True(Engine.RunUntil(() => Logged("FB.ShareLink: http://www.leaderboard-host.example/score/upload/1001_")));
         Assert.True(ServerGot(".html> ("));
         Assert.True(ServerGot(".png> ("));
+        Assert.True(Engine.RunUntil(() => GameObject.Find("MessageWindow(Clone)") != null));
+        Assert.Equal("Sucess", Caption("MessageWindow(Clone)"));
     }
 
     static void AssertColor(Color want, Color got)
@@ -311,18 +315,21 @@ public class SocialTests : SceneTest
         return got;
     }
 
+    // body: what every leaderboard call is answered with (null: the sample data); logged: its error log.
     [Theory]
-    [InlineData("ok")]
-    [InlineData("error")]
-    [InlineData("empty")]
-    public void S7_WebLeaderBoardCallsSendTheirActionsAndReadTheAnswers(string answer)
+    [InlineData(null, null)]
+    [InlineData(ErrorXml, "leader board error: db down")]
+    [InlineData("", "Leader board error : empty response.")]
+    [InlineData("<html><body>Bad Gateway<hr></body></html>", "Leader board error : The 'hr' start tag")]
+    [InlineData("<html><body>Bad Gateway</body></html>", "leader board error: <html>")]
+    public void S7_WebLeaderBoardCallsSendTheirActionsAndReadTheAnswers(string body, string logged)
     {
         Load("social");
-        GameServer bad = answer == "ok" ? null : BadServer(answer == "error" ? ErrorXml : "");
+        GameServer bad = body == null ? null : BadServer(body);
         try
         {
             WebLeaderBoard lb = WebLeaderBoard.Instance;
-            bool ok = answer == "ok";
+            bool ok = body == null;
             var top = Await<Dictionary<string, SocialFriend>>(c => lb.GetTopRated(5, 1, 1, 1, c));
             var socs = Await<Dictionary<string, SocialFriend>>(c => lb.GetScores(5, new List<string> { "1002", "1003" }, 2, 2, 2, c));
             var saved = Await<string>(c => lb.SavePlayerForm("1001", "Ada", "Stone", new List<int> { 5, 6 }, 11, new byte[] { 1, 2, 3 }, (e, r) => c(e + " " + r)));
@@ -342,6 +349,9 @@ public class SocialTests : SceneTest
                 Assert.Equal("False True", rand);
                 Assert.True(link);
                 Assert.Equal(8, png.width);
+                Engine.Online = false;
+                Assert.Equal("True False", Await<string>(c => lb.SavePlayerForm("1001", "Ada", "Stone", null, 0, new byte[0], (e, r) => c(e + " " + r))));
+                Engine.Online = true;
             }
             else
             {
@@ -352,7 +362,8 @@ public class SocialTests : SceneTest
                 Assert.Equal("True False", table);
                 Assert.Equal("True False", rand);
                 Assert.False(link);
-                Assert.True(Logged(answer == "error" ? "leader board error: db down" : "Leader board error : empty response."));
+                Assert.True(Logged(logged), logged);
+                Assert.False(Logged("Exception:"));
             }
             GameServer log = bad ?? Server;
             string all = string.Join("\n", log.Log);

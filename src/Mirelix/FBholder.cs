@@ -230,6 +230,7 @@ namespace Mirelix
 				ts.Add((callBack) =>
 				{		
 					AddGlobalUsersToCache();
+					fbState = FBState.Free;
 					if (completeCallBack != null) completeCallBack();
 					if (callBack != null) callBack();
 				});
@@ -1231,8 +1232,7 @@ namespace Mirelix
 			while (syncData)
 			{
 				yield return updTime;
-				// canLoad keeps a slow reload from overlapping the next tick. The Free state in
-				// the World chain is never set back, so fbState stays LoadData after a World load.
+				// canLoad keeps a slow reload from overlapping the next tick.
 				if (IsLogined && canLoad)
 				{
 					// A reload only ever starts here, after the first wait, so the login load and
@@ -1486,8 +1486,13 @@ namespace Mirelix
             leaderBoard.UploadLink(htmlTemplate, challTexture, pictureFileName, htmlFileName,
                 (yes) =>
                 {
-                    // The link is shared only after both files have been uploaded.
-                    if (yes) FB.ShareLink(new System.Uri(uploadFolder + htmlFileName));  
+                    // The link is shared only after both files have been uploaded; the caller gets
+                    // the share's outcome, or false when an upload failed.
+                    if (yes) FB.ShareLink(new System.Uri(uploadFolder + htmlFileName), callback: (result) =>
+                    {
+                        if (resultCallBack != null) resultCallBack(!result.Cancelled && String.IsNullOrEmpty(result.Error));
+                    });
+                    else if (resultCallBack != null) resultCallBack(false);
                 });
         }
 
@@ -1684,9 +1689,9 @@ namespace Mirelix
                 {
                     // Walks the glyph rectangle in the font atlas along its bottom and right
                     // edges, so rotated (flipped) glyphs are sampled correctly. m and n are the
-                    // chessboard lengths of those edges; a zero-width glyph makes m or n zero and
-                    // the division throws.
-                    int2 p = bl + top * i / m + right * j / n;
+                    // chessboard lengths of those edges; a zero-width glyph (a space) has m or n
+                    // zero and samples its single texel.
+                    int2 p = bl + top * i / Math.Max(m, 1) + right * j / Math.Max(n, 1);
 
                     bkgX = posX + i;
                     bkgY = posY + j;

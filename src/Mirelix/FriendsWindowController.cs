@@ -287,9 +287,9 @@ namespace Mirelix
                 string fej = f.LevelsScores.TOString(",");
                 fLine.challengeButton.onClick.AddListener(() =>
                 {
-                    // A line whose ID contains the player's ID is the player's own row. Its button
-                    // posts a celebration; on every other row it posts a challenge to that friend.
-                    if (f.ID.Contains(ProfilesHolder.PlayerProfile.ID)) //celebrate 
+                    // The line with the player's ID is the player's own row. Its button posts a
+                    // celebration; on every other row it posts a challenge to that friend.
+                    if (f.ID == ProfilesHolder.PlayerProfile.ID) //celebrate 
                     {
                         Texture2D carTexture = FBholder.Instance.CreateCelebrateTexture(ProfilesHolder.PlayerProfile, level);
                         // A Sprite is built only when a texture came back. Otherwise the post

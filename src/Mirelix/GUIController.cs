@@ -82,6 +82,9 @@ namespace Mirelix
                 {
                     text.text = "Connect";
                     loginButton.onClick.RemoveListener(FBholder.Instance.FBlogOut);
+                    // The button may already hold the login listener (from Start or an earlier
+                    // failed attempt), so it is removed first to keep just one.
+                    loginButton.onClick.RemoveListener(FBholder.Instance.FBlogin);
                     loginButton.onClick.AddListener(FBholder.Instance.FBlogin);
                 }
             }
@@ -107,8 +110,8 @@ namespace Mirelix
 
         internal bool HasNoPopUp
         {
-            // True when at least one popup is registered as open.
-            get { return PopupsList.Count > 0; }
+            // True when no popup is registered as open.
+            get { return PopupsList.Count == 0; }
         }
 
         internal void RefreshGui()
@@ -190,9 +193,7 @@ namespace Mirelix
                     break;
 
                 case PopWindow.Horizontal:
-                    // Horizontal uses the overload without an open callback, so openCallBack is
-                    // not called for this window.
-                    ShowPopup(RatingPrefab, position, parent, closeCallBack);
+                    ShowPopup(RatingPrefab, position, parent, openCallBack, closeCallBack);
                     break;
             }
         }

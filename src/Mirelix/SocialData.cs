@@ -106,7 +106,7 @@ namespace Mirelix
             bool plTextUpdated = plProfile.TextureUpdated;
 
             //Check ID New and old to decide wether last use was the similar FB ID
-            if (PlayerProfile == null || !newPlayerProfile.ID.Contains(PlayerProfile.ID))
+            if (PlayerProfile == null || newPlayerProfile.ID != PlayerProfile.ID)
             {
                 // if we have new user - load last using user's info and friends list
                 SocialPlayer pr;
@@ -239,8 +239,8 @@ namespace Mirelix
         internal static SocialPlayer GetPlayerProfile(string playerID)
         {
             SocialPlayer profile = null;
-            // Contains match on IDs, as in SetFBPlayerProfile.
-            if (PlayerProfile != null && PlayerProfile.ID.Contains(playerID)) return PlayerProfile;
+            // Exact match on IDs, as in SetFBPlayerProfile.
+            if (PlayerProfile != null && PlayerProfile.ID == playerID) return PlayerProfile;
 
             string[] files = Directory.GetFiles(Application.persistentDataPath);
             if (files == null || files.Length == 0)
@@ -298,16 +298,14 @@ namespace Mirelix
                     {
                         foreach (AppRequest ar in aflRequests)
                         {
-                            // Sender match is by Contains, so an ID that holds another as a
-                            // substring also matches.
-                            if (ar.fromID.Contains(frof.ID)) frof.askedLifes.Add(ar);
+                            if (ar.fromID == frof.ID) frof.askedLifes.Add(ar);
                         }
                     }
                     if (slr)
                     {
                         foreach (AppRequest ar in slRequests)
                         {
-                            if (ar.fromID.Contains(frof.ID)) frof.sendedLifes.Add(ar);
+                            if (ar.fromID == frof.ID) frof.sendedLifes.Add(ar);
                         }
                     }
                 }
@@ -634,8 +632,7 @@ namespace Mirelix
                 return;
             }
             TweenSeq ts = new TweenSeq();
-            // Each delete is queued as a step of the sequence; the step's callBack is never
-            // invoked.
+            // Each delete is queued as a step of the sequence; the next starts once it answers.
             foreach(AppRequest or in askedLifes)
             {
                 if (or != null)
@@ -646,6 +643,7 @@ namespace Mirelix
                         {
                             // Removed whatever the result, so a failed delete is not retried.
                             askedLifes.Remove(or);
+                            callBack();
                         });
                     });
                 }
@@ -695,11 +693,10 @@ namespace Mirelix
         public SocialProfile(string fId, string firstName, string lastName, List<int> levelsScores, bool isInvitable, byte[] textureBytes, Sprite fSprite) : base(fId, firstName, lastName, levelsScores, isInvitable, textureBytes)
         {
             this.fSprite = fSprite;
-            // A given sprite wins over textureBytes; the encoded bytes go to the parameter only,
-            // so TextureBytes stays as passed.
+            // A given sprite wins over textureBytes; TextureBytes holds its encoded bytes.
             if (fSprite != null && fSprite.texture != null)
             {
-                textureBytes = fSprite.texture.EncodeToPNG();
+                TextureBytes = fSprite.texture.EncodeToPNG();
             }
             else if (textureBytes != null)
             {

@@ -45,6 +45,7 @@ namespace Mirelix
                 
                 yield return www;
                 serverDataString = Encoding.UTF8.GetString(www.bytes, 0, www.bytes.Length);
+                www.Dispose();
                 if (completeCallBack != null) completeCallBack(); 
             }
 
@@ -64,11 +65,13 @@ namespace Mirelix
                 if (download.isNetworkError || download.isHttpError)
                 {
                     print("Error downloading: " + download.error);
+                    serverDataString = download.downloadHandler.text;
                 }
                 else
                 {
                     serverDataString = download.downloadHandler.text;
                 }
+                download.Dispose();
                 if (completeCallBack != null) completeCallBack(); ;
             }
 
@@ -88,6 +91,7 @@ namespace Mirelix
                 {
                     serverDataString = download.downloadHandler.text;
                 }
+                download.Dispose();
 
                 if (completeCallBack != null) completeCallBack();
             }
@@ -106,6 +110,7 @@ namespace Mirelix
                     Texture myTexture = DownloadHandlerTexture.GetContent(www);
                     if (completeCallBack != null) completeCallBack(true, myTexture);
                 }
+                www.Dispose();
             }
 
             public override void GetTopRated(int count, int levela, int levelb, int levelc, Action<Dictionary<string, SocialFriend>> completeCallBack)
@@ -337,11 +342,20 @@ namespace Mirelix
 
                 XmlDocument readingDoc = new XmlDocument();
                 readingDoc.XmlResolver = null;
-                readingDoc.LoadXml(test);
+                try
+                {
+                    readingDoc.LoadXml(test);
+                }
+                catch (XmlException e)
+                {
+                    Debug.Log("Leader board error : " + e.Message);
+                    return;
+                }
                 XmlNodeList parentNodes = readingDoc.GetElementsByTagName("error");
 
                 XmlNode x = parentNodes.Item(0);
-                string er = x.InnerText;
+                // An answer without an error element (an HTML page) is not a leaderboard answer.
+                string er = x == null ? test : x.InnerText;
                 if (!string.IsNullOrEmpty(er))
                 {
                     Debug.Log("leader board error: " + er);
@@ -408,11 +422,21 @@ namespace Mirelix
 
                 XmlDocument readingDoc = new XmlDocument();
                 readingDoc.XmlResolver = null;
-                readingDoc.LoadXml(test);
+                try
+                {
+                    readingDoc.LoadXml(test);
+                }
+                catch (XmlException e)
+                {
+                    Debug.Log("Leader board error : " + e.Message);
+                    errorData = true;
+                    return;
+                }
                 XmlNodeList parentNodes = readingDoc.GetElementsByTagName("error");
 
                 XmlNode x = parentNodes.Item(0);
-                string er = x.InnerText;
+                // An answer without an error element (an HTML page) is not a leaderboard answer.
+                string er = x == null ? test : x.InnerText;
                 if (!string.IsNullOrEmpty(er))
                 {
                     Debug.Log("Leader board error: " + parentNodes);
@@ -454,11 +478,21 @@ namespace Mirelix
 
                 XmlDocument readingDoc = new XmlDocument();
                 readingDoc.XmlResolver = null;
-                readingDoc.LoadXml(test);
+                try
+                {
+                    readingDoc.LoadXml(test);
+                }
+                catch (XmlException e)
+                {
+                    Debug.Log("Leader board error : " + e.Message);
+                    errorData = true;
+                    return;
+                }
                 XmlNodeList parentNodes = readingDoc.GetElementsByTagName("error");
 
                 XmlNode x = parentNodes.Item(0);
-                string er = x.InnerText;
+                // An answer without an error element (an HTML page) is not a leaderboard answer.
+                string er = x == null ? test : x.InnerText;
                 if (!string.IsNullOrEmpty(er))
                 {
                     Debug.Log(" Leader board error: " + parentNodes);

@@ -122,7 +122,9 @@ namespace UnityEngine
         public bool GetCharacterInfo(char ch, out CharacterInfo info)
         {
             int cell = ch % 256;
-            float u = cell % 16 / 16f, v = cell / 16 / 16f, gw = 10 / 256f, gh = 14 / 256f;
+            // A space has no glyph in the atlas, only its advance: its rectangle is empty.
+            float size = ch == ' ' ? 0f : 1f;
+            float u = cell % 16 / 16f, v = cell / 16 / 16f, gw = size * 10 / 256f, gh = size * 14 / 256f;
             info = new CharacterInfo
             {
                 advance = 10,
