@@ -351,7 +351,6 @@ public class SocialTests : SceneTest
                 Assert.Equal(8, png.width);
                 Engine.Online = false;
                 Assert.Equal("True False", Await<string>(c => lb.SavePlayerForm("1001", "Ada", "Stone", null, 0, new byte[0], (e, r) => c(e + " " + r))));
-                Engine.Online = true;
             }
             else
             {
