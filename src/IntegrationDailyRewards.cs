@@ -21,7 +21,7 @@ public class IntegrationDailyRewards : MonoBehaviour
         print(reward.unit);
         print(reward.reward);
         int ncurreny = PlayerPrefs.GetInt("MY_REWARD_KEY", 0);
-        ncurreny = ncurreny + (int)reward.reward;
+        ncurreny = ncurreny + reward.reward;
         PlayerPrefs.SetInt("MY_REWARD_KEY", ncurreny);
         PlayerPrefs.Save();
     }

@@ -31,7 +31,7 @@ public class Jsonstring : MonoBehaviour
         WWW www = new WWW(url, wwwForm);
         yield return www;
 
-        jsonmy = www.text.ToString();
+        jsonmy = www.text;
 
     
 
@@ -62,7 +62,7 @@ public class Jsonstring : MonoBehaviour
 
                 if (mainContainer.transform.GetChild(0).transform.childCount <= i)
                 {
-                    GameObject obj = Instantiate(mainContainer.transform.GetChild(0).transform.GetChild(i - 1).gameObject) as GameObject;
+                    GameObject obj = Instantiate(mainContainer.transform.GetChild(0).transform.GetChild(i - 1).gameObject);
                     obj.name = "" + i;
                     obj.transform.SetParent(mainContainer.transform.GetChild(0).transform);
 

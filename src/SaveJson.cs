@@ -23,7 +23,7 @@ public class SaveJson : MonoBehaviour
             wwwForm.AddField("packagename", "com.example.match3puzzle");
             WWW www = new WWW(url, wwwForm);
             yield return www;
-            jsonmy = www.text.ToString();
+            jsonmy = www.text;
             Debug.Log(jsonmy);
             Debug.Log("Count++");
             PlayerPrefs.SetString("instaled1", "true");

@@ -101,7 +101,7 @@ namespace Mirelix
             {
                 friends.ForEach(f =>
                 {
-                    GameObject fLineGo = Instantiate(friendLiveRequestPrefab) as GameObject;
+                    GameObject fLineGo = Instantiate(friendLiveRequestPrefab);
                     // The scale is copied from the parent's world scale before parenting, so the
                     // row keeps a consistent size under the scaled canvas.
                     fLineGo.transform.localScale = FriendsParent.transform.lossyScale;
@@ -146,7 +146,7 @@ namespace Mirelix
                 if (f.sendedLifes != null && f.sendedLifes.Count != 0)
                 {
                     counter++;
-                    GameObject fSendedLineGo = Instantiate(friendMessagesPrefab) as GameObject;
+                    GameObject fSendedLineGo = Instantiate(friendMessagesPrefab);
                     fSendedLineGo.transform.localScale = FriendsParent.transform.lossyScale;
                     fSendedLineGo.transform.SetParent(FriendsParent.transform);
                     FriendsMessagesLine fL = fSendedLineGo.GetComponent<FriendsMessagesLine>();
@@ -185,7 +185,7 @@ namespace Mirelix
                 if (f.askedLifes != null && f.askedLifes.Count != 0)
                 {
                     counter++;
-                    GameObject fAskLineGo = Instantiate(friendMessagesPrefab) as GameObject;
+                    GameObject fAskLineGo = Instantiate(friendMessagesPrefab);
                     fAskLineGo.transform.localScale = FriendsParent.transform.lossyScale;
                     fAskLineGo.transform.SetParent(FriendsParent.transform);
                     FriendsMessagesLine fL = fAskLineGo.GetComponent<FriendsMessagesLine>();
@@ -236,7 +236,7 @@ namespace Mirelix
             int place = 0;
             fri.ForEach(f =>
             {
-                GameObject fLineGo = Instantiate(friendLeaderBoardPrefab) as GameObject;
+                GameObject fLineGo = Instantiate(friendLeaderBoardPrefab);
                 fLineGo.transform.localScale = FriendsParent.transform.lossyScale;
                 fLineGo.transform.SetParent(FriendsParent.transform);
                 FriendsLeaderBoardLine fLine = fLineGo.GetComponent<FriendsLeaderBoardLine>();
@@ -277,7 +277,7 @@ namespace Mirelix
             int place = 0;
             fri.ForEach(f =>
             {
-                GameObject fLineGo = Instantiate(friendRatingPrefab) as GameObject;
+                GameObject fLineGo = Instantiate(friendRatingPrefab);
                 fLineGo.transform.localScale = FriendsParent.transform.lossyScale;
                 fLineGo.transform.SetParent(FriendsParent.transform);
                 FriendsLevelRatingLine fLine = fLineGo.GetComponent<FriendsLevelRatingLine>();

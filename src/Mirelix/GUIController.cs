@@ -122,7 +122,7 @@ namespace Mirelix
         private void ShowPopup(GameObject popup_prefab, Vector3 position, Transform parent, Action closeCallBack)
         {
             // Parented to the popup canvas, then stretched to fill it by zeroing both offsets.
-            GameObject pu = Instantiate(popup_prefab, position, Quaternion.identity) as GameObject;
+            GameObject pu = Instantiate(popup_prefab, position, Quaternion.identity);
             pu.transform.SetParent(parent);
             pu.transform.localPosition = position;
             pu.transform.localScale = Vector3.one;
@@ -145,7 +145,7 @@ namespace Mirelix
 
         private void ShowPopup(GameObject popup_prefab, Vector3 position, Transform parent, Action openCallBack, Action closeCallBack)
         {
-            GameObject pu = Instantiate(popup_prefab, position, Quaternion.identity) as GameObject;
+            GameObject pu = Instantiate(popup_prefab, position, Quaternion.identity);
             pu.transform.SetParent(parent);
             pu.transform.localPosition = position;
             pu.transform.localScale = Vector3.one;
@@ -262,7 +262,7 @@ namespace Mirelix
             Transform parent = popup.transform;
             Vector3 position = Vector3.zero;
 
-            GameObject pu = Instantiate(MessageWindowPrefab, position, Quaternion.identity) as GameObject;
+            GameObject pu = Instantiate(MessageWindowPrefab, position, Quaternion.identity);
             pu.transform.SetParent(parent);
             pu.transform.localPosition = position;
             pu.transform.localScale = Vector3.one;
@@ -317,7 +317,7 @@ namespace Mirelix
             Transform parent = popup.transform;
             Vector3 position = Vector3.zero;
 
-            GameObject pu = Instantiate(MessageWindowPrefab, position, Quaternion.identity) as GameObject;
+            GameObject pu = Instantiate(MessageWindowPrefab, position, Quaternion.identity);
             pu.transform.SetParent(parent);
             pu.transform.localPosition = position;
             pu.transform.localScale = Vector3.one;
@@ -359,7 +359,7 @@ namespace Mirelix
             Transform parent = popup.transform;
             Vector3 position = Vector3.zero;
 
-            GameObject pu = Instantiate(FacebookPostWindowPrefab, position, Quaternion.identity) as GameObject;
+            GameObject pu = Instantiate(FacebookPostWindowPrefab, position, Quaternion.identity);
             pu.transform.SetParent(parent);
             pu.transform.localPosition = position;
             pu.transform.localScale = Vector3.one;

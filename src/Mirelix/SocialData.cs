@@ -102,7 +102,7 @@ namespace Mirelix
         {
             if (FBholder.Instance.debugLogin) Debug.Log("Try set new player profile");
             if (plProfile == null || !plProfile.IsValid()) return;
-            SocialPlayer newPlayerProfile = new SocialPlayer((RawSocialProfile)plProfile);
+            SocialPlayer newPlayerProfile = new SocialPlayer(plProfile);
             bool plTextUpdated = plProfile.TextureUpdated;
 
             //Check ID New and old to decide wether last use was the similar FB ID
@@ -197,7 +197,7 @@ namespace Mirelix
             // Friends are kept only while a valid player exists, since friend files are named
             // after the player's ID.
             if (friend == null || !friend.IsValid() || PlayerProfile == null || !PlayerProfile.IsValid()) return;
-            SocialFriend newFriendProfile = new SocialFriend((RawSocialProfile)friend);
+            SocialFriend newFriendProfile = new SocialFriend(friend);
             bool friendTextureUpdated = friend.TextureUpdated;
 
             if (cachedFriendList == null) cachedFriendList = new Dictionary<string, SocialFriend>();
@@ -214,7 +214,7 @@ namespace Mirelix
                 SocialFriend currenFriend = cachedFriendList[friendID];
                 // An existing entry is updated in place so any UI line bound to it keeps the same
                 // object.
-                currenFriend.Update((RawSocialProfile)newFriendProfile);
+                currenFriend.Update(newFriendProfile);
                 // The event gets the temporary copy, not the cached object, which is what the
                 // caller should hold.
                 if (OnChange != null) OnChange(newFriendProfile);
@@ -230,8 +230,8 @@ namespace Mirelix
 
             string filePrefix = friendPrefix;
             // The prefix is captured in a local so the closure saves with the friend prefix.
-            newFriendProfile.OnChangeLevelsScores = () => { SaveToDisk((RawSocialProfile)newFriendProfile, filePrefix); };
-            SaveToDisk((RawSocialProfile)newFriendProfile, filePrefix);
+            newFriendProfile.OnChangeLevelsScores = () => { SaveToDisk(newFriendProfile, filePrefix); };
+            SaveToDisk(newFriendProfile, filePrefix);
         }
         /// <summary>
         /// Load profile by Playe ID from disk, use cachedFriendsList as first 
@@ -379,11 +379,11 @@ namespace Mirelix
         /// </summary>
         private static void SaveToDisk()
         {
-            SaveToDisk((RawSocialProfile)PlayerProfile, myPrefix);
+            SaveToDisk(PlayerProfile, myPrefix);
             if (cachedFriendList == null || cachedFriendList.Count == 0) return;
             foreach (SocialFriend friend in cachedFriendList.Values)
             {
-                SaveToDisk((RawSocialProfile)friend, friendPrefix);
+                SaveToDisk(friend, friendPrefix);
             }
         }
         /// <summary>
@@ -391,7 +391,7 @@ namespace Mirelix
         /// </summary>
         private static void SavePlayerToDisk()
         {
-            SaveToDisk((RawSocialProfile)PlayerProfile, myPrefix);
+            SaveToDisk(PlayerProfile, myPrefix);
         }
         /// <summary>
         /// Save selected profiles list to disk with needed prefix
@@ -401,7 +401,7 @@ namespace Mirelix
             if (fList == null || fList.Count == 0) return;
             fList.ForEach(f =>
             {
-                SaveToDisk((RawSocialProfile)f, filePrefix);
+                SaveToDisk(f, filePrefix);
             });
         }
         /// <summary>
