@@ -512,7 +512,6 @@ public class CludAnimationScript : MonoBehaviour
     public void AchiveClk(int lvl)
     {
         int coin;
-        int prc = 0;
         // A nonzero "Mivivio" takes priority, and "prcs" is read only when "Mivivio" is 0 or
         // missing.
         if (PlayerPrefs.GetInt("Mivivio") == 0)
@@ -547,11 +546,9 @@ public class CludAnimationScript : MonoBehaviour
             PlayerPrefs.SetInt("cmllvl2", 0);
             PlayerPrefs.SetInt("btnfalse", 2);
             rewardCml("Colorfull Bomb");
-            prc = 0;
-            int amt = 1;
             // Booster milestones cost nothing (price 0), and the count passed is the chosen stored
             // value plus one. Example: coin = 3 passes 4.
-            InitScript.Instance.BuyBoost(BoostType.Colorful_bomb, prc, coin + amt);
+            InitScript.Instance.BuyBoost(BoostType.Colorful_bomb, 0, coin + 1);
         }
 
         else if (lvl == 30)
@@ -560,9 +557,7 @@ public class CludAnimationScript : MonoBehaviour
             PlayerPrefs.SetInt("cmllvl3", 0);
             PlayerPrefs.SetInt("btnfalse", 3);
             rewardCml("Stripes");
-            prc = 0;
-            int amt = 1;
-            InitScript.Instance.BuyBoost(BoostType.Stripes, prc, coin + amt);
+            InitScript.Instance.BuyBoost(BoostType.Stripes, 0, coin + 1);
         }
         else if (lvl == 40)
         {
@@ -570,9 +565,7 @@ public class CludAnimationScript : MonoBehaviour
             PlayerPrefs.SetInt("cmllvl4", 0);
             PlayerPrefs.SetInt("btnfalse", 4);
             rewardCml("Package");
-            prc = 0;
-            int amt = 1;
-            InitScript.Instance.BuyBoost(BoostType.Packages, prc, coin + amt);
+            InitScript.Instance.BuyBoost(BoostType.Packages, 0, coin + 1);
         }
         else if (lvl == 50)
         {
@@ -580,9 +573,7 @@ public class CludAnimationScript : MonoBehaviour
             PlayerPrefs.SetInt("cmllvl5", 0);
             PlayerPrefs.SetInt("btnfalse", 5);
             rewardCml("Extra Moves");
-            prc = 0;
-            int amt = 1;
-            InitScript.Instance.BuyBoost(BoostType.ExtraMoves, prc, coin + amt);
+            InitScript.Instance.BuyBoost(BoostType.ExtraMoves, 0, coin + 1);
         }
         else if (lvl == 60)
         {
@@ -590,9 +581,7 @@ public class CludAnimationScript : MonoBehaviour
             PlayerPrefs.SetInt("cmllvl6", 0);
             PlayerPrefs.SetInt("btnfalse", 6);
             rewardCml("Extra Timer");
-            prc = 0;
-            int amt = 1;
-            InitScript.Instance.BuyBoost(BoostType.ExtraTime, prc, coin + amt);
+            InitScript.Instance.BuyBoost(BoostType.ExtraTime, 0, coin + 1);
         }
         else if (lvl == 70)
         {
@@ -600,9 +589,7 @@ public class CludAnimationScript : MonoBehaviour
             PlayerPrefs.SetInt("cmllvl7", 0);
             PlayerPrefs.SetInt("btnfalse", 7);
             rewardCml("Hand");
-            prc = 0;
-            int amt = 1;
-            InitScript.Instance.BuyBoost(BoostType.Hand, prc, coin + amt);
+            InitScript.Instance.BuyBoost(BoostType.Hand, 0, coin + 1);
         }
         else if (lvl == 80)
         {
@@ -610,9 +597,7 @@ public class CludAnimationScript : MonoBehaviour
             PlayerPrefs.SetInt("cmllvl8", 0);
             PlayerPrefs.SetInt("btnfalse", 8);
             rewardCml("Random Bomb");
-            prc = 0;
-            int amt = 1;
-            InitScript.Instance.BuyBoost(BoostType.Random_color, prc, coin + amt);
+            InitScript.Instance.BuyBoost(BoostType.Random_color, 0, coin + 1);
         }
         else if (lvl == 90)
         {
@@ -620,9 +605,7 @@ public class CludAnimationScript : MonoBehaviour
             PlayerPrefs.SetInt("cmllvl9", 0);
             PlayerPrefs.SetInt("btnfalse", 9);
             rewardCml("Bomb");
-            prc = 0;
-            int amt = 1;
-            InitScript.Instance.BuyBoost(BoostType.Bomb, prc, coin + amt);
+            InitScript.Instance.BuyBoost(BoostType.Bomb, 0, coin + 1);
         }
     }
 

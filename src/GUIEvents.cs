@@ -382,7 +382,7 @@ public class GUIEvents : MonoBehaviour
 		// Create an empty ad request.
 		AdRequest request = new AdRequest.Builder()
       
-			.Build();;
+			.Build();
 		// Load the interstitial with the request.
 		interstitial.LoadAd(request);
 

@@ -284,7 +284,6 @@ namespace Mirelix
                 f.FLine = fLine;
                 fLine.SetPosition(++place);
                 fLine.SetScore(f.GetLevelScore(level));
-                string fej = f.LevelsScores.TOString(",");
                 fLine.challengeButton.onClick.AddListener(() =>
                 {
                     // The line with the player's ID is the player's own row. Its button posts a

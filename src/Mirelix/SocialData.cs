@@ -933,9 +933,7 @@ namespace Mirelix
         // for debug
         public override string ToString()
         {
-            string res = string.Empty;
-            res = "First name: " + FirstName + "; last name: " + LastName + "; id:  " + ID + "; last updated:  " + LastUpdatePhotoTime + "; lifesCount: " + livesCount;
-            return res;
+            return "First name: " + FirstName + "; last name: " + LastName + "; id:  " + ID + "; last updated:  " + LastUpdatePhotoTime + "; lifesCount: " + livesCount;
         }
     }
 

@@ -72,7 +72,7 @@ namespace Mirelix
                     serverDataString = download.downloadHandler.text;
                 }
                 download.Dispose();
-                if (completeCallBack != null) completeCallBack(); ;
+                if (completeCallBack != null) completeCallBack();
             }
 
             IEnumerator UpLoadFile(string urlUpload, string fileName, string mimeType, byte[] bytes, Action completeCallBack)
@@ -713,7 +713,7 @@ namespace Mirelix
                     Debug.Log("key: " + kk);
 
 
-                    kk = kk = "{";
+                    kk = "{";
                     for (int i = 0; i < rijAlg.IV.Length; i++)
                     {
                         kk += rijAlg.IV[i];
