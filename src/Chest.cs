@@ -180,12 +180,10 @@ public class Chest : MonoBehaviour
             }
             else
             {
-                // Tick difference; one tick is 100 ns, so dividing by 10000 gives milliseconds
-                // despite the variable names.
-                UInt64 millisAgo = ((UInt64)DateTime.Now.Ticks) - lastChestOpen;
-                UInt64 ticksAgo = millisAgo / 10000;
+                UInt64 ticksAgo = ((UInt64)DateTime.Now.Ticks) - lastChestOpen;
+                UInt64 millisAgo = ticksAgo / TimeSpan.TicksPerMillisecond;
                 // Seconds left, e.g. 3,725,000 ms left gives 3725 s, shown as "1h 02m 05s".
-                float currentTimer = (msToWait - ticksAgo) / 1000;
+                float currentTimer = (msToWait - millisAgo) / 1000;
                 r = string.Empty;
                 r = r + ((int)currentTimer / 3600).ToString() + "h ";
                 currentTimer -= (int)currentTimer / 3600 * 3600;
@@ -218,41 +216,41 @@ public class Chest : MonoBehaviour
         
     }
 
-    private void RewardCoins(string gems)
+    private void RewardCoins(string reward)
     {
-        if (gems == "Gems")
+        if (reward == "Gems")
         {
             dimonds.SetActive(true);
         }
-        if (gems == "Hand")
+        if (reward == "Hand")
         {
             hand.SetActive(true);
         }
-        if (gems == "Colorful_bomb")
+        if (reward == "Colorful_bomb")
         {
             color_bomb.SetActive(true);
         }
-        if (gems == "Stripes")
+        if (reward == "Stripes")
         {
             pink_h.SetActive(true);
         }
-        if (gems == "Packages")
+        if (reward == "Packages")
         {
             yellow_packet.SetActive(true);
         }
-        if (gems == "ExtraMoves")
+        if (reward == "ExtraMoves")
         {
             plus5.SetActive(true);
         }
-        if (gems == "Random_color")
+        if (reward == "Random_color")
         {
             rendom_color.SetActive(true);
         }
-        if (gems == "Bomb")
+        if (reward == "Bomb")
         {
             megabamb.SetActive(true);
         }
-        CurrentCoinsText.text = "You Get " + gems;
+        CurrentCoinsText.text = "You Get " + reward;
         CurrentCoinsText.gameObject.SetActive(true);
 
         spinerewardPanel.SetActive(true);
@@ -301,11 +299,11 @@ public class Chest : MonoBehaviour
     }
     bool IsChestReady()
     {
-        UInt64 millisAgo = ((UInt64)DateTime.Now.Ticks) - lastChestOpen;
-        UInt64 ticksAgo = millisAgo / 10000;
+        UInt64 ticksAgo = ((UInt64)DateTime.Now.Ticks) - lastChestOpen;
+        UInt64 millisAgo = ticksAgo / TimeSpan.TicksPerMillisecond;
         // msToWait is a float, so the ulong converts and the difference can go negative, which is
         // why this reads as ready.
-        if ((msToWait - ticksAgo) <= 0)
+        if ((msToWait - millisAgo) <= 0)
         {
             PlayerPrefs.SetInt("spinclaim12", 1);
             FreeSpinBtn.gameObject.SetActive(false);
