@@ -713,47 +713,47 @@ public class CludAnimationScript : MonoBehaviour
     /// label shows no icon. The caption and panel are still shown for any string, including an
     /// unknown one.
     /// </summary>
-    public void rewardCml(string recml)
+    public void rewardCml(string label)
     {
-        if (recml == "Gems")
+        if (label == "Gems")
         {
             gemsimg.SetActive(true);
         }
-        if (recml == "Colorfull Bomb")
+        if (label == "Colorfull Bomb")
         {
             ColourFullBomb.SetActive(true);
         }
-        if (recml == "Stripes")
+        if (label == "Stripes")
         {
             Stripes.SetActive(true);
         }
-        if (recml == "Package")
+        if (label == "Package")
         {
             Packages.SetActive(true);
         }
-        if (recml == "Extra Moves")
+        if (label == "Extra Moves")
         {
             ExtraMoves.SetActive(true);
         }
-        if (recml == "Extra Timer")
+        if (label == "Extra Timer")
         {
             ExtraTimer.SetActive(true);
         }
-        if (recml == "Hand")
+        if (label == "Hand")
         {
             Hand.SetActive(true);
         }
-        if (recml == "Random Bomb")
+        if (label == "Random Bomb")
         {
             RandomBomb.SetActive(true);
         }
-        if (recml == "Bomb")
+        if (label == "Bomb")
         {
             Bomb.SetActive(true);
         }
         // The caption uses the label exactly as passed. Example: "Extra Moves" shows "You Got
         // Extra Moves".
-        claimtxt.text = "You Got " + recml;
+        claimtxt.text = "You Got " + label;
         clmpanel.SetActive(true);
     }
 

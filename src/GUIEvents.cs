@@ -45,7 +45,7 @@ public class GUIEvents : MonoBehaviour
 	int lengthdata;
 	string fbuserName = string.Empty;
 
-	private static GUIEvents guiControllerInstance;
+	private static GUIEvents guiEventsInstance;
 
 	// Use this for initialization
 	public void Start ()
@@ -69,7 +69,7 @@ public class GUIEvents : MonoBehaviour
 
 	void Awake ()
 	{
-		guiControllerInstance = this;
+		guiEventsInstance = this;
 		FaceBookManager.Instance.InitFB ();
 		DealWithFbMenus (FB.IsLoggedIn);
 	}
@@ -112,8 +112,8 @@ public class GUIEvents : MonoBehaviour
 
 	IEnumerator GetUserNameCoroutine (string fb_id)
 	{
-		string quary = fb_id + "?fields=name";
-		FB.API (quary, HttpMethod.GET, UserNameCallBack);
+		string query = fb_id + "?fields=name";
+		FB.API (query, HttpMethod.GET, UserNameCallBack);
 		yield return 0;
 	}
 
@@ -368,7 +368,7 @@ public class GUIEvents : MonoBehaviour
 	}
 
 	public static GUIEvents Instance {
-		get { return guiControllerInstance; }
+		get { return guiEventsInstance; }
 	}
 
 	public void RequestInterstitial()

@@ -20,9 +20,9 @@ public class IntegrationDailyRewards : MonoBehaviour
         Reward reward = DailyRewards.instance.GetReward(day);
         print(reward.unit);
         print(reward.reward);
-        int ncurreny = PlayerPrefs.GetInt("MY_REWARD_KEY", 0);
-        ncurreny = ncurreny + reward.reward;
-        PlayerPrefs.SetInt("MY_REWARD_KEY", ncurreny);
+        int currency = PlayerPrefs.GetInt("MY_REWARD_KEY", 0);
+        currency = currency + reward.reward;
+        PlayerPrefs.SetInt("MY_REWARD_KEY", currency);
         PlayerPrefs.Save();
     }
     #endregion

@@ -41,11 +41,11 @@ public class PaneManage : MonoBehaviour
 
     void Awake()
     {
-        pnnelControllerInstance = this;
+        paneManageInstance = this;
     }
 
-    private static PaneManage pnnelControllerInstance = null;
-    public static PaneManage Instance { get { return pnnelControllerInstance; } }
+    private static PaneManage paneManageInstance = null;
+    public static PaneManage Instance { get { return paneManageInstance; } }
 
     public void RankClk()
     {
@@ -130,22 +130,22 @@ public class PaneManage : MonoBehaviour
             if (str2.Length < 2)
                 continue;
             string[] str3 = str2[1].Split('%');
-            string userIds = str[0];
+            string id = str[0];
             string Name = str2[0];
             string Score = str3[0];
-            Debug.Log("flid"+userIds);
-            userId.Add(userIds);
-            if (!userName.ContainsKey(userIds))
+            Debug.Log("flid"+id);
+            userId.Add(id);
+            if (!userName.ContainsKey(id))
             {
-                userName.Add(userIds, Name);
+                userName.Add(id, Name);
             }
             else
                 Debug.Log("Not Fill Name");
 
 
-            if (!userScore.ContainsKey(userIds))
+            if (!userScore.ContainsKey(id))
             {
-                userScore.Add(userIds, Score);
+                userScore.Add(id, Score);
             }
             else
                 Debug.Log("Not Fill score");
@@ -191,22 +191,22 @@ public class PaneManage : MonoBehaviour
             if (str2.Length < 2)
                 continue;
             string[] str3 = str2[1].Split('%');
-            string userIds = str[0];
+            string id = str[0];
             string Name = str2[0];
             string Score = str3[0];
      
-            userId1.Add(userIds);
-            if (!userName1.ContainsKey(userIds))
+            userId1.Add(id);
+            if (!userName1.ContainsKey(id))
             {
-                userName1.Add(userIds, Name);
+                userName1.Add(id, Name);
             }
             else
                 Debug.Log("Not Fill Name");
 
 
-            if (!userScore1.ContainsKey(userIds))
+            if (!userScore1.ContainsKey(id))
             {
-                userScore1.Add(userIds, Score);
+                userScore1.Add(id, Score);
             }
             else
                 Debug.Log("Not Fill score");
@@ -252,22 +252,22 @@ public class PaneManage : MonoBehaviour
             if (str2.Length < 2)
                 continue;
             string[] str3 = str2[1].Split('%');
-            string userIds = str[0];
+            string id = str[0];
             string Name = str2[0];
             string Score = str3[0];
           
-            userId2.Add(userIds);
-            if (!userName2.ContainsKey(userIds))
+            userId2.Add(id);
+            if (!userName2.ContainsKey(id))
             {
-                userName2.Add(userIds, Name);
+                userName2.Add(id, Name);
             }
             else
                 Debug.Log("Not Fill Name");
 
 
-            if (!userScore2.ContainsKey(userIds))
+            if (!userScore2.ContainsKey(id))
             {
-                userScore2.Add(userIds, Score);
+                userScore2.Add(id, Score);
             }
             else
                 Debug.Log("Not Fill score");

@@ -10,7 +10,7 @@ public class myReward : MonoBehaviour
     string getScoreURL = "http://game-server.example/Fb_Login/get_reward_score.php";
     string imgName, postName, boostType, qty;
     public GameObject RewardPanel;
-    bool istrue;
+    bool noOffer;
 
     public Text txtQty;
     public GameObject FreeSpinBtn;
@@ -41,7 +41,7 @@ public class myReward : MonoBehaviour
         if (hsl_get.error != null)
         {
             print("There was an error getting the high score: " + hsl_get.error);
-            istrue = true;
+            noOffer = true;
         }
         else
         {
@@ -57,7 +57,7 @@ public class myReward : MonoBehaviour
 
         if (values[0].Equals("No Score Found"))
         {
-            istrue = true;
+            noOffer = true;
             return;
         }
 
@@ -104,7 +104,7 @@ public class myReward : MonoBehaviour
         {
             ShowRewardedAd();
             
-            if (!istrue)
+            if (!noOffer)
             {
                 txtQty.text = qty;
                 txtBosster.text = boostType;

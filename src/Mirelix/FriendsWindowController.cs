@@ -290,10 +290,10 @@ namespace Mirelix
                     // celebration; on every other row it posts a challenge to that friend.
                     if (f.ID == ProfilesHolder.PlayerProfile.ID) //celebrate 
                     {
-                        Texture2D carTexture = FBholder.Instance.CreateCelebrateTexture(ProfilesHolder.PlayerProfile, level);
+                        Texture2D celebrateTexture = FBholder.Instance.CreateCelebrateTexture(ProfilesHolder.PlayerProfile, level);
                         // A Sprite is built only when a texture came back. Otherwise the post
                         // window gets a null sprite.
-                        Sprite sp = carTexture != null ? Sprite.Create(carTexture, new Rect(0f, 0f, carTexture.width, carTexture.height), new Vector2(0.5f, 0.5f)) : null;
+                        Sprite sp = celebrateTexture != null ? Sprite.Create(celebrateTexture, new Rect(0f, 0f, celebrateTexture.width, celebrateTexture.height), new Vector2(0.5f, 0.5f)) : null;
                         string postMessage = "Are you sure you want to publish this post?";
                         string publishTitle = "I celebrate!!!";
                         string publishDescription = "Good day";
@@ -301,7 +301,7 @@ namespace Mirelix
                         {
                             // The post is published only when the player answers Yes. The other
                             // two answers close the window and do nothing.
-                            FBholder.Instance.PostChallenge(publishTitle, publishDescription, carTexture, PostMessage);
+                            FBholder.Instance.PostChallenge(publishTitle, publishDescription, celebrateTexture, PostMessage);
 
                         }, () =>
                         {

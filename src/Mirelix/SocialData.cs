@@ -288,24 +288,24 @@ namespace Mirelix
             bool slr = slRequests != null;
             if (fList != null)
             {
-                foreach (SocialFriend frof in fList)
+                foreach (SocialFriend friend in fList)
                 {
                     // Lists are recreated on each call, so earlier matches are discarded, even
                     // when a request list is null.
-                    frof.sendedLifes = new List<AppRequest>();
-                    frof.askedLifes = new List<AppRequest>();
+                    friend.sendedLifes = new List<AppRequest>();
+                    friend.askedLifes = new List<AppRequest>();
                     if (aflr)
                     {
                         foreach (AppRequest ar in aflRequests)
                         {
-                            if (ar.fromID == frof.ID) frof.askedLifes.Add(ar);
+                            if (ar.fromID == friend.ID) friend.askedLifes.Add(ar);
                         }
                     }
                     if (slr)
                     {
                         foreach (AppRequest ar in slRequests)
                         {
-                            if (ar.fromID == frof.ID) frof.sendedLifes.Add(ar);
+                            if (ar.fromID == friend.ID) friend.sendedLifes.Add(ar);
                         }
                     }
                 }
@@ -633,16 +633,16 @@ namespace Mirelix
             }
             TweenSeq ts = new TweenSeq();
             // Each delete is queued as a step of the sequence; the next starts once it answers.
-            foreach(AppRequest or in askedLifes)
+            foreach(AppRequest request in askedLifes)
             {
-                if (or != null)
+                if (request != null)
                 {
                     ts.Add((Action callBack) =>
                     {
-                        or.Delete((bool success) =>
+                        request.Delete((bool success) =>
                         {
                             // Removed whatever the result, so a failed delete is not retried.
-                            askedLifes.Remove(or);
+                            askedLifes.Remove(request);
                             callBack();
                         });
                     });

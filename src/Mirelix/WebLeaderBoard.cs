@@ -25,7 +25,7 @@ namespace Mirelix
             public string uploadScript = "file_upload.php";
             public string mainFolder = "http://www.leaderboard-host.example/score/";
             public Sprite defaultSprite;
-            private Dictionary<string, LBItemData> sfd;
+            private Dictionary<string, LBItemData> leaderBoardData;
 
             void Awake()
             {
@@ -180,15 +180,15 @@ namespace Mirelix
                 StartCoroutine(GetQuery(() =>
                 {
                     
-                    ParsePlayerXML(serverDataString, out sfd);
-                    if (sfd == null)
+                    ParsePlayerXML(serverDataString, out leaderBoardData);
+                    if (leaderBoardData == null)
                     {
                         completeCallBack(null); return;
                     }
 
-                    Dictionary<string, SocialFriend> res = new Dictionary<string, SocialFriend>(sfd.Count);
+                    Dictionary<string, SocialFriend> res = new Dictionary<string, SocialFriend>(leaderBoardData.Count);
                     LBItemData itemData;
-                    foreach (var kv in sfd)
+                    foreach (var kv in leaderBoardData)
                     {
                         itemData = kv.Value;
                         res.Add(kv.Key, new SocialFriend(itemData.socId, itemData.firstName, itemData.lastName, itemData.scores, false, Decode(itemData.picture) ));
@@ -213,15 +213,15 @@ namespace Mirelix
                 parameters = "&socids="+ids+"&pcount=" + count + "&levela=l" + levela + "&levelb=l" + levelb + "&levelc=l" + levelc;
                 StartCoroutine(GetQuery(() =>
                 {
-                    ParsePlayerXML(serverDataString, out sfd);
-                    if (sfd == null)
+                    ParsePlayerXML(serverDataString, out leaderBoardData);
+                    if (leaderBoardData == null)
                     {
                         completeCallBack(null); return;
                     }
 
-                    Dictionary<string, SocialFriend> res = new Dictionary<string, SocialFriend>(sfd.Count);
+                    Dictionary<string, SocialFriend> res = new Dictionary<string, SocialFriend>(leaderBoardData.Count);
                     LBItemData itemData;
-                    foreach (var kv in sfd)
+                    foreach (var kv in leaderBoardData)
                     {
                         itemData = kv.Value;
                         res.Add(kv.Key, new SocialFriend(itemData.socId, itemData.firstName, itemData.lastName, itemData.scores, true, null));
@@ -331,10 +331,10 @@ namespace Mirelix
             }
             #endregion
 
-            public void ParsePlayerXML(string test, out Dictionary<string, LBItemData> serverData)
+            public void ParsePlayerXML(string answer, out Dictionary<string, LBItemData> serverData)
             {
                 serverData = null;
-                if (string.IsNullOrEmpty(test))
+                if (string.IsNullOrEmpty(answer))
                 {
                     Debug.Log("Leader board error : empty response. ");
                     return;
@@ -344,7 +344,7 @@ namespace Mirelix
                 readingDoc.XmlResolver = null;
                 try
                 {
-                    readingDoc.LoadXml(test);
+                    readingDoc.LoadXml(answer);
                 }
                 catch (XmlException e)
                 {
@@ -355,7 +355,7 @@ namespace Mirelix
 
                 XmlNode x = parentNodes.Item(0);
                 // An answer without an error element (an HTML page) is not a leaderboard answer.
-                string er = x == null ? test : x.InnerText;
+                string er = x == null ? answer : x.InnerText;
                 if (!string.IsNullOrEmpty(er))
                 {
                     Debug.Log("leader board error: " + er);
@@ -364,26 +364,26 @@ namespace Mirelix
 
                 XmlNodeList nodes = readingDoc.GetElementsByTagName("player");
                 List<Dictionary<string, string>> players = new List<Dictionary<string, string>>();
-                Dictionary<string, string> testDictionary;
+                Dictionary<string, string> player;
 
                 foreach (XmlNode node in nodes)
                 {
                     XmlNodeList xList = node.ChildNodes;
-                    testDictionary = new Dictionary<string, string>();
+                    player = new Dictionary<string, string>();
                     foreach (XmlNode node1 in xList)
                     {
                         if (node1.Name == "firstname")
-                            testDictionary.Add("firstname", node1.InnerText);
+                            player.Add("firstname", node1.InnerText);
                         if (node1.Name == "lastname")
-                            testDictionary.Add("lastname", node1.InnerText);
+                            player.Add("lastname", node1.InnerText);
                         if (node1.Name == "socid")
-                            testDictionary.Add("socid", node1.InnerText);
+                            player.Add("socid", node1.InnerText);
                         if (node1.Name == "scores")
-                            testDictionary.Add("scores", node1.InnerText);
+                            player.Add("scores", node1.InnerText);
                         if (node1.Name == "playpicture")
-                            testDictionary.Add("playpicture", node1.InnerText);
+                            player.Add("playpicture", node1.InnerText);
                     }
-                    players.Add(testDictionary);
+                    players.Add(player);
                 }
 
                 serverData = new Dictionary<string, LBItemData>();
@@ -408,12 +408,12 @@ namespace Mirelix
                 }
             }
 
-            public void ParseBoolResultXML(string test, out bool result, out bool errorData)
+            public void ParseBoolResultXML(string answer, out bool result, out bool errorData)
             {
                 result = false;
-                Debug.Log(test);
+                Debug.Log(answer);
 
-                if (string.IsNullOrEmpty(test))
+                if (string.IsNullOrEmpty(answer))
                 {
                     Debug.Log("Leader board error : empty response. ");
                     errorData = true;
@@ -424,7 +424,7 @@ namespace Mirelix
                 readingDoc.XmlResolver = null;
                 try
                 {
-                    readingDoc.LoadXml(test);
+                    readingDoc.LoadXml(answer);
                 }
                 catch (XmlException e)
                 {
@@ -436,7 +436,7 @@ namespace Mirelix
 
                 XmlNode x = parentNodes.Item(0);
                 // An answer without an error element (an HTML page) is not a leaderboard answer.
-                string er = x == null ? test : x.InnerText;
+                string er = x == null ? answer : x.InnerText;
                 if (!string.IsNullOrEmpty(er))
                 {
                     Debug.Log("Leader board error: " + parentNodes);
@@ -464,12 +464,12 @@ namespace Mirelix
                     errorData = true;
             }
 
-            public void ParseIntResultXML(string test, out int result, out bool errorData)
+            public void ParseIntResultXML(string answer, out int result, out bool errorData)
             {
-                Debug.Log(test);
+                Debug.Log(answer);
                 result = 0;
 
-                if (string.IsNullOrEmpty(test))
+                if (string.IsNullOrEmpty(answer))
                 {
                     Debug.Log("Leader board error : empty response. ");
                     errorData = true;
@@ -480,7 +480,7 @@ namespace Mirelix
                 readingDoc.XmlResolver = null;
                 try
                 {
-                    readingDoc.LoadXml(test);
+                    readingDoc.LoadXml(answer);
                 }
                 catch (XmlException e)
                 {
@@ -492,7 +492,7 @@ namespace Mirelix
 
                 XmlNode x = parentNodes.Item(0);
                 // An answer without an error element (an HTML page) is not a leaderboard answer.
-                string er = x == null ? test : x.InnerText;
+                string er = x == null ? answer : x.InnerText;
                 if (!string.IsNullOrEmpty(er))
                 {
                     Debug.Log(" Leader board error: " + parentNodes);
