@@ -8,7 +8,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// Scene "game" (the map): jobs G1-G11 through the scene as the example builds it.
+// Scene "game" (the map): its jobs through the scene as the example builds it.
 public class GameTests : SceneTest
 {
     // An object by path from a root, inactive ones too ("CanvasGlobal/Nointernet").
@@ -56,7 +56,7 @@ public class GameTests : SceneTest
     }
 
     [Fact]
-    public void G1_WheelSpinsGrantsItsSectorAndLocksUntilTheCooldownPasses()
+    public void WheelSpinsGrantsItsSectorAndLocksUntilTheCooldownPasses()
     {
         LogIn();
         OpenWheel(false);
@@ -102,7 +102,7 @@ public class GameTests : SceneTest
     [InlineData(-90, "Gems", 15, "dimonds")]
     [InlineData(-60, "Bomb", 1, "megabamb")]
     [InlineData(-30, "Gems", 1, "dimonds")]
-    public void G1_EverySectorGrantsItsReward(int angle, string key, int amount, string icon)
+    public void EverySectorGrantsItsReward(int angle, string key, int amount, string icon)
     {
         OpenWheel(false);
         Chest chest = Wheel;
@@ -118,7 +118,7 @@ public class GameTests : SceneTest
     [InlineData(ShowResult.Finished)]
     [InlineData(ShowResult.Skipped)]
     [InlineData(ShowResult.Failed)]
-    public void G1_FreeSpinAdAnswers(ShowResult result)
+    public void FreeSpinAdAnswers(ShowResult result)
     {
         OpenWheel(true);
         Advertisement.Result = result;
@@ -144,7 +144,7 @@ public class GameTests : SceneTest
     }
 
     [Fact]
-    public void G1_FreeSpinOfflineShowsNointernetUntilClosed()
+    public void FreeSpinOfflineShowsNointernetUntilClosed()
     {
         OpenWheel(true);
         Engine.Online = false;
@@ -159,7 +159,7 @@ public class GameTests : SceneTest
     }
 
     [Fact]
-    public void G2_TurnWheelStoresTheOpeningAndTheWheelReadsIt()
+    public void TurnWheelStoresTheOpeningAndTheWheelReadsIt()
     {
         Map();
         Click("ChestClick");
@@ -172,7 +172,7 @@ public class GameTests : SceneTest
     }
 
     [Fact]
-    public void G3_ServerOfferForAnAdGrantsItsBooster()
+    public void ServerOfferForAnAdGrantsItsBooster()
     {
         Map();
         RawImage offer = Obj("Canvas/RawImage").GetComponent<RawImage>();
@@ -192,7 +192,7 @@ public class GameTests : SceneTest
     }
 
     [Fact]
-    public void G3_NoScoreFoundOffersNothing()
+    public void NoScoreFoundOffersNothing()
     {
         Map();
         myReward offer = Obj("Canvas/myReward").GetComponent<myReward>();
@@ -206,7 +206,7 @@ public class GameTests : SceneTest
     }
 
     [Fact]
-    public void G3_OfflineShowsNointernetAndNotReadyShowsBadInternet()
+    public void OfflineShowsNointernetAndNotReadyShowsBadInternet()
     {
         Map();
         Engine.Online = false;
@@ -218,7 +218,7 @@ public class GameTests : SceneTest
     }
 
     [Fact]
-    public void G4_ContinueForAnAdEndsTheTimerAndGrantsGems()
+    public void ContinueForAnAdEndsTheTimerAndGrantsGems()
     {
         LogIn();
         Map();
@@ -232,7 +232,7 @@ public class GameTests : SceneTest
     }
 
     [Fact]
-    public void G5_LevelScoreListShowsTheLevelsLeaderboard()
+    public void LevelScoreListShowsTheLevelsLeaderboard()
     {
         Map(7);
         Assert.True(Engine.RunUntil(() => TextOf("CanvasGlobal/MenuComplete/LevelScoreList/LRow1/LName-Text") != ""));
@@ -248,7 +248,7 @@ public class GameTests : SceneTest
     }
 
     [Fact]
-    public void G6_DailyRewardOncePerDay()
+    public void DailyRewardOncePerDay()
     {
         Map();
         Assert.Equal(1, Pref("dailyclaim123"));
@@ -268,7 +268,7 @@ public class GameTests : SceneTest
     }
 
     [Fact]
-    public void G7_MilestoneClaimRevealsTheCloudsForGood()
+    public void MilestoneClaimRevealsTheCloudsForGood()
     {
         Map(10);
         Assert.Equal(1, Pref("cmllvl1"));
@@ -308,7 +308,7 @@ public class GameTests : SceneTest
     [InlineData(70, "Hand", "Hand", "Hand")]
     [InlineData(80, "Random_color", "RandomBomb", "Random Bomb")]
     [InlineData(90, "Bomb", "Bomb", "Bomb")]
-    public void G7_BoosterMilestones(int level, string key, string icon, string label)
+    public void BoosterMilestones(int level, string key, string icon, string label)
     {
         Map(level);
         Click("SettingAchivementBtnClick");
@@ -319,7 +319,7 @@ public class GameTests : SceneTest
     }
 
     [Fact]
-    public void G7_NoMilestoneAtOtherLevels()
+    public void NoMilestoneAtOtherLevels()
     {
         Map(15);
         Click("SettingAchivementBtnClick");
@@ -334,7 +334,7 @@ public class GameTests : SceneTest
     [InlineData(1)]
     [InlineData(4)]
     [InlineData(9)]
-    public void G7_StoredRevealHidesTheClearedAreas(int cleared)
+    public void StoredRevealHidesTheClearedAreas(int cleared)
     {
         PlayerPrefs.SetInt("lvlpref", cleared);
         Map();
@@ -347,7 +347,7 @@ public class GameTests : SceneTest
     }
 
     [Fact]
-    public void G8_SettingsAndInfoPanels()
+    public void SettingsAndInfoPanels()
     {
         Map();
         Click("InFoBtnClick");
@@ -395,7 +395,7 @@ public class GameTests : SceneTest
     }
 
     [Fact]
-    public void G8_HomeAndEscapeLeadToTheMenu()
+    public void HomeAndEscapeLeadToTheMenu()
     {
         Map();
         Click("HomeClk");
@@ -413,7 +413,7 @@ public class GameTests : SceneTest
     [Theory]
     [InlineData(true, 181)]
     [InlineData(false, 85)]
-    public void G9_BannerPlacesTheBottomPanel(bool online, int y)
+    public void BannerPlacesTheBottomPanel(bool online, int y)
     {
         Engine.Online = online;
         Map();
@@ -426,7 +426,7 @@ public class GameTests : SceneTest
     }
 
     [Fact]
-    public void G10_TutorialStepsClampedHandMovesIconShows()
+    public void TutorialStepsClampedHandMovesIconShows()
     {
         Map();
         Transform hand = Obj("Canvas/Tutorials/TutorialHand").transform;
@@ -453,7 +453,7 @@ public class GameTests : SceneTest
     }
 
     [Fact]
-    public void G11_AnimationsFollowTime()
+    public void AnimationsFollowTime()
     {
         Map();
         Engine.Run(1.3f);

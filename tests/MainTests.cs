@@ -8,7 +8,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs M1-M9 (scenes main and share) and L1 (scene Loading), as the example builds the scenes.
+// The jobs of scenes main, share and Loading, as the example builds the scenes.
 public class MainTests : SceneTest
 {
     static string Label(string path) => Find(path).GetComponent<Text>().text;

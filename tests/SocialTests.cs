@@ -14,7 +14,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// The social scene (src/Mirelix): jobs S1-S10 through the scene as the example builds it, then the rules and error paths.
+// The social scene (src/Mirelix): its jobs through the scene as the example builds it, then the rules and error paths.
 public class SocialTests : SceneTest
 {
     public SocialTests()
@@ -79,7 +79,7 @@ public class SocialTests : SceneTest
     const string ErrorXml = "<?xml version=\"1.0\"?><leaderboard><error>db down</error></leaderboard>";
 
     [Fact]
-    public void S1_LoginLoadsPlayerFriendsScoresAndGlobalList_LogoutReconnects()
+    public void LoginLoadsPlayerFriendsScoresAndGlobalList_LogoutReconnects()
     {
         Load("social");
         Assert.Equal("Connect", LoginText);
@@ -105,7 +105,7 @@ public class SocialTests : SceneTest
     }
 
     [Fact]
-    public void S1_OfflineLoginIsLoggedAndChangesNothing()
+    public void OfflineLoginIsLoggedAndChangesNothing()
     {
         Load("social");
         Engine.Online = false;
@@ -118,7 +118,7 @@ public class SocialTests : SceneTest
     }
 
     [Fact]
-    public void S1_FailedLoginRetriesTenTimesThenResetsTheCount()
+    public void FailedLoginRetriesTenTimesThenResetsTheCount()
     {
         FB.GraphFile = Path.Combine(Persist, "missing.json");
         Load("social");
@@ -138,7 +138,7 @@ public class SocialTests : SceneTest
     [Theory]
     [InlineData(false)]
     [InlineData(true)]
-    public void S2_NextStartLoadsPlayerAndFriendsFromCache_PlayerNotAFriend(bool playerFileAmongFriends)
+    public void NextStartLoadsPlayerAndFriendsFromCache_PlayerNotAFriend(bool playerFileAmongFriends)
     {
         Load("social");
         Login();
@@ -161,7 +161,7 @@ public class SocialTests : SceneTest
     }
 
     [Fact]
-    public void S3_FullScoreRatingRanksFriendsGlobalUsersAndPlayer()
+    public void FullScoreRatingRanksFriendsGlobalUsersAndPlayer()
     {
         Load("social");
         Login();
@@ -182,7 +182,7 @@ public class SocialTests : SceneTest
     [Theory]
     [InlineData(0, 1, 450, "Level 1 rating", "Mia Noah Lena Ada Dan Ben Cleo", "900 800 500 450 420 300 250")]
     [InlineData(3, 3, 600, "Level 3 rating", "Mia Noah Ada Ben Lena Cleo Dan", "990 640 600 520 480 400 260")]
-    public void S3_LevelRatingRanksByThePassedLevel_NoneGivesLevel1(int passed, int level, int myScore, string caption, string names, string scores)
+    public void LevelRatingRanksByThePassedLevel_NoneGivesLevel1(int passed, int level, int myScore, string caption, string names, string scores)
     {
         Load("social");
         Login();
@@ -197,7 +197,7 @@ public class SocialTests : SceneTest
     }
 
     [Fact]
-    public void S4_AskSendThenGetAndOkTheLivesFromRequests()
+    public void AskSendThenGetAndOkTheLivesFromRequests()
     {
         Load("social");
         Login();
@@ -233,7 +233,7 @@ public class SocialTests : SceneTest
     }
 
     [Fact]
-    public void S4_GetWhoseDeleteFailsShowsErrorAndAddsNoLife()
+    public void GetWhoseDeleteFailsShowsErrorAndAddsNoLife()
     {
         Load("social");
         Login();
@@ -251,7 +251,7 @@ public class SocialTests : SceneTest
     [Theory]
     [InlineData(0, "I challenge you!!!")]
     [InlineData(5000, "I celebrate!!!")]
-    public void S5_ChallengeOrCelebrateBakesImage_YesUploadsAndShares(int myScore, string title)
+    public void ChallengeOrCelebrateBakesImage_YesUploadsAndShares(int myScore, string title)
     {
         Load("social");
         Login();
@@ -294,7 +294,7 @@ public class SocialTests : SceneTest
     }
 
     [Fact]
-    public void S6_ShareLinkAndFeedShareReachFacebook()
+    public void ShareLinkAndFeedShareReachFacebook()
     {
         Load("social");
         Click("ShareLink");
@@ -322,7 +322,7 @@ public class SocialTests : SceneTest
     [InlineData("", "Leader board error : empty response.")]
     [InlineData("<html><body>Bad Gateway<hr></body></html>", "Leader board error : The 'hr' start tag")]
     [InlineData("<html><body>Bad Gateway</body></html>", "leader board error: <html>")]
-    public void S7_WebLeaderBoardCallsSendTheirActionsAndReadTheAnswers(string body, string logged)
+    public void WebLeaderBoardCallsSendTheirActionsAndReadTheAnswers(string body, string logged)
     {
         Load("social");
         GameServer bad = body == null ? null : BadServer(body);
@@ -364,8 +364,7 @@ public class SocialTests : SceneTest
                 Assert.True(Logged(logged), logged);
                 Assert.False(Logged("Exception:"));
             }
-            GameServer log = bad ?? Server;
-            string all = string.Join("\n", log.Log);
+            string all = string.Join("\n", (bad ?? Server).Log);
             foreach (string part in new[] { "action=dbtoxml&pcount=5&levela=l1", "action=getsocs&socids=1002%201003%20&pcount=5&levela=l2",
                 "action=saveplf firstname=Ada lastname=Stone socid=1001 scores=5,6 score=11 file=<1001.txt>", "action=dbcount",
                 "action=createscoretable", "action=fillrand&pcount=3", "file_upload.php file=<p.html>" })
@@ -378,7 +377,7 @@ public class SocialTests : SceneTest
     }
 
     [Fact]
-    public void S7_LoginChainCompletesOnBadLeaderBoardAnswers()
+    public void LoginChainCompletesOnBadLeaderBoardAnswers()
     {
         Load("social");
         using (GameServer bad = BadServer(ErrorXml))
@@ -395,7 +394,7 @@ public class SocialTests : SceneTest
     }
 
     [Fact]
-    public void S8_DemoGameScoresALevelEvery30Seconds()
+    public void DemoGameScoresALevelEvery30Seconds()
     {
         Load("social");
         Engine.Run(1);
@@ -412,7 +411,7 @@ public class SocialTests : SceneTest
     }
 
     [Fact]
-    public void S9_AppLinkInvitableFriendsAndInvite()
+    public void AppLinkInvitableFriendsAndInvite()
     {
         Load("social");
         Click("GetAppLink");
@@ -429,7 +428,7 @@ public class SocialTests : SceneTest
     }
 
     [Fact]
-    public void S10_NextLoadsShare()
+    public void NextLoadsShare()
     {
         Load("social");
         Click("NextClk");
