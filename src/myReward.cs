@@ -51,7 +51,7 @@ public class myReward : MonoBehaviour
     }
     public void ExtractResult(string resultText)
     {
-        string[] values, childrntValue;
+        string[] values, parts;
 
         values = resultText.Split(',');
 
@@ -63,13 +63,13 @@ public class myReward : MonoBehaviour
 
         for (int i = 0; i < values.Length; i++)
         {
-            childrntValue = values[i].Split('@');
+            parts = values[i].Split('@');
 
-            string[] ch = childrntValue[1].Split('%');
+            string[] ch = parts[1].Split('%');
             string[] ch1 = ch[1].Split('$');
             string[] ch2 = ch1[1].Split('#');
 
-            imgName = childrntValue[0];
+            imgName = parts[0];
             postName = ch[0];
             boostType = ch1[0];
             qty = ch2[0];

@@ -211,10 +211,10 @@ namespace Mirelix
 
             if (cachedFriendList.ContainsKey(friendID))
             {
-                SocialFriend currenFriend = cachedFriendList[friendID];
+                SocialFriend currentFriend = cachedFriendList[friendID];
                 // An existing entry is updated in place so any UI line bound to it keeps the same
                 // object.
-                currenFriend.Update(newFriendProfile);
+                currentFriend.Update(newFriendProfile);
                 // The event gets the temporary copy, not the cached object, which is what the
                 // caller should hold.
                 if (OnChange != null) OnChange(newFriendProfile);

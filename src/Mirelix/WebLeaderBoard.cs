@@ -591,7 +591,7 @@ namespace Mirelix
             }
             #endregion
 
-            #region Encrde Decrypt
+            #region Encode Decrypt
 
             public static string Encode(byte[] input)
             {
@@ -724,7 +724,7 @@ namespace Mirelix
                 }
             }
 
-            #endregion Encrde Decrypt
+            #endregion Encode Decrypt
 
 			#endregion
 		}
